@@ -1,0 +1,103 @@
+using Microsoft.AspNetCore.Components;
+using Silver.Blazor.Editor.Components.Solution.BusinessEntityComp.SecurityTab.Modals;
+using Silver.Models.EditModel.BusinessEntity;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Threading.Tasks;
+
+namespace Silver.Blazor.Editor.Components.Solution.BusinessEntityComp.SecurityTab;
+
+public partial class SecurityPrechecksComponent : SilverSolutionComponentBase
+{
+    [CascadingParameter(Name = "BusinessEntity")]
+    public BusinessEntityEditModel BusinessEntity { get; set; }
+
+    private PreCheckModalComponent adder { set { prechecks.Add(value); } }
+
+    List<PreCheckModalComponent> prechecks = new List<PreCheckModalComponent>();
+
+    [Parameter]
+    public string Uri { get; set; }
+
+    protected override void OnParametersSet()
+    {
+        if (BusinessEntity.Security != null)
+        {
+            // The markup and handlers dereference PreChecks.PreCheck without null checks. This
+            // holds only when Security already exists.
+            BusinessEntity.Security.PreChecks ??= new PreChecks();
+            BusinessEntity.Security.PreChecks.PreCheck ??= new ObservableCollection<PreCheck>();
+            StateHasChanged();
+        }
+    }
+
+    private async Task UpdatePreChecks(PreCheck precheck)
+    {
+        // An edited pre-check is already in the collection. Only new ones are appended, so editing
+        // never creates duplicates.
+        if (!BusinessEntity.Security.PreChecks.PreCheck.Contains(precheck))
+        {
+            BusinessEntity.Security.PreChecks.PreCheck.Add(precheck);
+        }
+    }
+
+    private void EditPrecheck(PreCheck check)
+    {
+        // This takes the first modal bound to this pre-check. Its lookup is by reference.
+        var x = prechecks.FirstOrDefault(x => x.PreCheck == check);
+        x.ShowModal();
+    }
+
+    private async Task Delete(PreCheck precheck)
+    {
+        if (BusinessEntity.Security.PreChecks.PreCheck.Contains(precheck))
+        {
+            BusinessEntity.Security.PreChecks.PreCheck.Remove(precheck);
+        }
+        await InvokeAsync(StateHasChanged);
+    }
+
+    private void IncreasePriority(PreCheck precheck)
+    {
+        if (BusinessEntity.Security.PreChecks.PreCheck.Min(x => x.Priority) != precheck.Priority)
+        {
+            // Priorities must be consecutive integers. This swaps with the neighbour one step
+            // lower, and First throws if no pre-check holds precheck.Priority - 1. For example, 2
+            // and 3 become 3 and 2.
+            var prevPrecheck = BusinessEntity.Security.PreChecks.PreCheck.First(x => x.Priority == precheck.Priority - 1);
+            prevPrecheck.Priority++;
+            precheck.Priority--;
+        }
+        StateHasChanged();
+    }
+
+    private void DecreasePriority(PreCheck precheck)
+    {
+        if (BusinessEntity.Security.PreChecks.PreCheck.Max(x => x.Priority) != precheck.Priority)
+        {
+            // This is the mirror of IncreasePriority. The neighbour at precheck.Priority + 1 must
+            // exist or First throws.
+            var prevPrecheck = BusinessEntity.Security.PreChecks.PreCheck.First(x => x.Priority == precheck.Priority + 1);
+            prevPrecheck.Priority--;
+            precheck.Priority++;
+        }
+        StateHasChanged();
+    }
+
+    private void AddSecurity()
+    {
+        // Defaults allow create, retrieve and update, and block delete.
+        BusinessEntity.Security = new Security()
+        {
+            Create = "Allow",
+            Retrieve = "Allow",
+            Update = "Allow",
+            Delete = "Block",
+            PreChecks = new PreChecks(),
+            Exceptions = new Exceptions(),
+            Filters = new Filters()
+        };
+        StateHasChanged();
+    }
+}
