@@ -1,0 +1,25 @@
+using Bunit;
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.DependencyInjection;
+
+namespace Silver.Blazor.Editor.Tests
+{
+    /// <summary>
+    /// A bunit context with the editor's own registrations (the ones Program.cs makes),
+    /// read from the editor's appsettings.json, and JS interop in loose mode.
+    /// </summary>
+    public abstract class EditorTestContext : BunitContext
+    {
+        protected EditorTestContext()
+        {
+            JSInterop.Mode = JSRuntimeMode.Loose;
+            Services.AddSilverEditor(LoadConfiguration());
+        }
+
+        public static IConfiguration LoadConfiguration() =>
+            new ConfigurationBuilder()
+                .SetBasePath(AppContext.BaseDirectory)
+                .AddJsonFile("appsettings.json")
+                .Build();
+    }
+}
