@@ -1,0 +1,6 @@
+namespace Silver.BusinessEntities
+{
+    public class BusinessEntityProperty
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace Silver.Models.EditModel.Lookup
+{
+    public class LookUpEditModel
+    {
+        public string Name { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Silver.Models.EditModel.Solution
+{
+    public class SolutionDirectory
+    {
+        public string DirectoryName { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace Silver.Models.Enums
+{
+    public enum OrderModes
+    {
+        Ascending,
+        Descending
+    }
+}
