@@ -14,6 +14,8 @@ namespace Silver.Blazor.Editor.Tests
         {
             JSInterop.Mode = JSRuntimeMode.Loose;
             Services.AddSilverEditor(LoadConfiguration());
+            // The demo solution, cascaded as Routes.razor cascades it in the program.
+            Services.AddCascadingValue("Solution", sp => sp.GetRequiredService<Silver.Services.ISolutionService>().Solution);
         }
 
         public static IConfiguration LoadConfiguration() =>

@@ -11,14 +11,15 @@ namespace Silver.Blazor.Editor.Tests
             var services = new ServiceCollection();
             services.AddLogging();
             services.AddSilverEditor(LoadConfiguration());
-            using var provider = services.BuildServiceProvider();
-            using var scope = provider.CreateScope();
+            // Resolved where components get them, beside the framework's NavigationManager and IJSRuntime.
             foreach (var descriptor in services.Where(d => !d.ServiceType.IsGenericTypeDefinition))
-                Assert.NotNull(scope.ServiceProvider.GetService(descriptor.ServiceType));
+                Assert.NotNull(Services.GetService(descriptor.ServiceType));
 
             var page = Render<Silver.Blazor.Editor.Pages.Index>();
 
             Assert.Contains("<h1>Solution</h1>", page.Markup);
+            Assert.Contains("href=\"/Editor/7/BusinessEntities/Customers\"", page.Markup);
+            Assert.Contains("href=\"/Editor/7/BaseEntities/CustomerAddress\"", page.Markup);
         }
     }
 }
