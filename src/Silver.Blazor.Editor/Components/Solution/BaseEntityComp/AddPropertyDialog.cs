@@ -22,6 +22,11 @@ public class AddPropertyDialog : SilverSolutionComponentBase
 	public Silver.Models.EditModel.BaseEntityEditModel BaseEntity { get; set; }
     [Parameter]
     public EventCallback PropertyListUpdated { get; set; }
+    /// <summary>Shows only the "From Database" list, open, and reports its closing through DialogClose.</summary>
+    [Parameter]
+    public bool FromDatabase { get; set; }
+    [Parameter]
+    public EventCallback DialogClose { get; set; }
 	#endregion
 
     [Inject]
@@ -42,6 +47,7 @@ public class AddPropertyDialog : SilverSolutionComponentBase
         // BuildRenderTree reads AvailableProperties.Count without a null check, so this fetch must
         // never yield null while the dialog content renders.
         AvailableProperties = await domainService.GetAvailablePropertyListAsync(Solution, BaseEntity);
+        isVisible |= FromDatabase;
     }
     /// <summary>
     /// Relays child notifications to the parent; the returned task is not awaited, so the parent's
@@ -70,6 +76,8 @@ public class AddPropertyDialog : SilverSolutionComponentBase
 
     protected override void BuildRenderTree(RenderTreeBuilder __builder)
     {
+        if (!FromDatabase)
+        {
         __builder.OpenElement(0, "div");
         __builder.AddAttribute(1, "class", "be-list-header font-weight-bold p-2");
         __builder.OpenComponent<SfSplitButton>(2);
@@ -103,6 +111,7 @@ public class AddPropertyDialog : SilverSolutionComponentBase
         // content's own null check is reached.
         __builder.AddContent(17, BaseEntity.Name);
         __builder.CloseElement();
+        }
         __builder.AddMarkupContent(18, "\n\n");
         __builder.OpenComponent<SfDialog>(19);
         __builder.AddComponentParameter(20, "IsModal", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Boolean>(true));
@@ -161,7 +170,7 @@ public class AddPropertyDialog : SilverSolutionComponentBase
             __builder2.OpenComponent<DialogEvents>(44);
             // Without this reset, isVisible would stay true after the dialog closes itself and
             // re-selecting the menu item would not change the parameter.
-            __builder2.AddComponentParameter(45, "OnClose", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<EventCallback<BeforeCloseEventArgs>>(EventCallback.Factory.Create<BeforeCloseEventArgs>(this, () => isVisible = false)));
+            __builder2.AddComponentParameter(45, "OnClose", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<EventCallback<BeforeCloseEventArgs>>(EventCallback.Factory.Create<BeforeCloseEventArgs>(this, () => { isVisible = false; DialogClose.InvokeAsync(); })));
             __builder2.CloseComponent();
         }
         ));

@@ -99,7 +99,7 @@ public class AddPropertyToBusinessEntityDialog : SilverSolutionComponentBase
                     // The copy is added hidden and read-only (not shown on add or update, not
                     // editable), labelled with the property name, and with empty Source and
                     // Domain.
-                    matchedBE.Property.Add(new Models.EditModel.BusinessEntity.Property()
+                    matchedBE.Property.Add(new Silver.Models.EditModel.BusinessEntity.Property()
                     {
                         BaseEntityPropertyName = prop.BaseEntityPropertyName,
                         Label = new Label()

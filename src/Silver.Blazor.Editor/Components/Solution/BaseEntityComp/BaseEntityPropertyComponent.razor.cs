@@ -1,7 +1,6 @@
 using Silver.Blazor.Editor.Components.General;
 using Silver.Blazor.Editor.Components.General.Dropdowns;
 using Silver.Blazor.Editor.Data;
-using Silver.Blazor.Editor.Models;
 using Silver.Blazor.Editor.Services;
 using Microsoft.AspNetCore.Components;
 using Silver.Models;
@@ -13,8 +12,6 @@ using Silver.Services.EditorServices;
 using System.Collections.ObjectModel;
 using Microsoft.AspNetCore.Components.Web;
 using Syncfusion.Blazor.Inputs;
-using Silver.Blazor.Components.General;
-using Silver.Blazor.Editor.Components.General.Uploader;
 using Silver.Models.EditModel.Solution;
 using Syncfusion.Blazor.Lists;
 

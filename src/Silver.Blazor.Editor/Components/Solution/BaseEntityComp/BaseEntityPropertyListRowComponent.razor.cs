@@ -4,7 +4,6 @@ using System.Linq;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
-using Silver.Blazor.Core;
 using Silver.Blazor.Editor.Data;
 using Silver.Blazor.Editor.Services;
 using Silver.Models.EditModel;
@@ -34,6 +33,7 @@ public partial class BaseEntityPropertyListRowComponent : SilverSolutionComponen
     SfContextMenu<MenuItem> contextMenu;
     private bool contextDeleteDialog = false;
     private bool addNewPropertyPopup = false;
+    private bool addFromDbPopup = false;
     private int newPropertyIndex;
     private bool isContextMenuOpen = false;
 
@@ -228,9 +228,8 @@ public partial class BaseEntityPropertyListRowComponent : SilverSolutionComponen
             // Closing the dialog clears the flag, which removes the dialog from the render tree on
             // the next render.
             __builder.AddComponentParameter(79, "OnDialogClose", (object) Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<EventCallback>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create((object) this, new System.Action(ContextDialogClose))));
-            // A list change from the context delete dialog only re-renders this row. The parent's
-            // PropertyListUpdated is not raised here.
-            __builder.AddComponentParameter(80, "PropertyListUpdated", (object) Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<EventCallback>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create((object) this, new System.Action(this.StateHasChanged))));
+            // A list change from the context delete dialog is forwarded to the parent.
+            __builder.AddComponentParameter(80, "PropertyListUpdated", (object) Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<EventCallback>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create((object) this, new System.Func<System.Threading.Tasks.Task>(() => PropertyListUpdated.InvokeAsync()))));
             __builder.AddComponentParameter(81, "IsVisible", (object) Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(contextDeleteDialog));
             __builder.CloseComponent();
         }
@@ -244,6 +243,16 @@ public partial class BaseEntityPropertyListRowComponent : SilverSolutionComponen
             // to the parent.
             __builder.AddComponentParameter(86, "DialogClose", (object) Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<EventCallback>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create((object) this, new System.Action(() => addNewPropertyPopup = false))));
             __builder.AddComponentParameter(87, "PropertyListUpdated", (object) Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<EventCallback>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create((object) this, new System.Func<System.Threading.Tasks.Task>(() => PropertyListUpdated.InvokeAsync()))));
+            __builder.CloseComponent();
+        }
+        // "Add From Database" opens the header's "From Database" list for this base entity.
+        if (addFromDbPopup)
+        {
+            __builder.OpenComponent<AddPropertyDialog>(88);
+            __builder.AddComponentParameter(89, "BaseEntity", this.BaseEntityModel);
+            __builder.AddComponentParameter(90, "FromDatabase", true);
+            __builder.AddComponentParameter(91, "DialogClose", Microsoft.AspNetCore.Components.EventCallback.Factory.Create((object) this, new System.Action(() => addFromDbPopup = false)));
+            __builder.AddComponentParameter(92, "PropertyListUpdated", Microsoft.AspNetCore.Components.EventCallback.Factory.Create((object) this, new System.Func<System.Threading.Tasks.Task>(() => PropertyListUpdated.InvokeAsync())));
             __builder.CloseComponent();
         }
     }
@@ -446,12 +455,13 @@ public partial class BaseEntityPropertyListRowComponent : SilverSolutionComponen
 
     private void AddProperty()
     {
-        // The new property's position is this row's current index, passed to the dialog as Index.
-        newPropertyIndex = BaseEntityModel.Properties.Property.IndexOf(Property);
+        // The new property goes after this row: its index + 1, passed to the dialog as Index.
+        newPropertyIndex = BaseEntityModel.Properties.Property.IndexOf(Property) + 1;
         addNewPropertyPopup = true;
     }
 
     private void AddPropertyFromDb()
     {
+        addFromDbPopup = true;
     }
 }

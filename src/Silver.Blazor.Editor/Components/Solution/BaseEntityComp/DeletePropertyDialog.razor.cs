@@ -57,6 +57,7 @@ namespace Silver.Blazor.Editor.Components.Solution.BaseEntityComp
 
             // Cleared on each open so a previous opening's matches are not listed twice.
             relatedBEList.Clear();
+            nullProperty = null;
 
             var businessEntities = businessEES.GetList(Solution);
 
@@ -74,9 +75,8 @@ namespace Silver.Blazor.Editor.Components.Solution.BaseEntityComp
 
                         if (baseModeltarget != null ) 
                         {
-                            // Overwritten for each matching business entity, so after the loop it
-                            // reflects only the last one that uses the base entity.
-                            nullProperty = baseModeltarget.Property.FirstOrDefault(x => x.BaseEntityPropertyName == Property.BaseEntityPropertyName);
+                            // Kept once any business entity that uses the base entity holds it.
+                            nullProperty ??= baseModeltarget.Property.FirstOrDefault(x => x.BaseEntityPropertyName == Property.BaseEntityPropertyName);
                         }
                     }
                 }

@@ -39,6 +39,7 @@ namespace Silver.Blazor.Editor.Components.Solution.BaseEntityComp
         {
             // Cleared first so repeated parameter sets do not accumulate duplicates.
             relatedBEList.Clear();
+            nullProperty = null;
 
             var businessEntities = businessEES.GetList(Solution);
 
@@ -54,9 +55,8 @@ namespace Silver.Blazor.Editor.Components.Solution.BaseEntityComp
 
                         if (baseModeltarget != null)
                         {
-                            // Last match wins; a business entity without the property after one
-                            // that has it resets this to null.
-                            nullProperty = baseModeltarget.Property.FirstOrDefault(x => x.BaseEntityPropertyName == Property.BaseEntityPropertyName);
+                            // Kept once any business entity that uses the base entity holds it.
+                            nullProperty ??= baseModeltarget.Property.FirstOrDefault(x => x.BaseEntityPropertyName == Property.BaseEntityPropertyName);
                         }
                     }
                 }

@@ -5,7 +5,6 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Web;
 using Silver.Blazor.Editor.Data;
 using Silver.Constants;
-using Silver.Models.Attributes;
 using Silver.Models.EditModel.BusinessEntity;
 
 namespace Silver.Blazor.Editor.Components.Solution.BusinessEntityComp;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Blazored.Toast.Services;
 using Microsoft.AspNetCore.Components;
-using Silver.Blazor.Core;
 using Silver.Blazor.Editor.Components.Solution.BusinessEntityComp.EditTab;
 using Silver.Blazor.Editor.Data;
 using Silver.Models.EditModel.BusinessEntity;

@@ -1,9 +1,7 @@
 using Microsoft.AspNetCore.Components;
 using Blazored.Toast.Services;
-using Silver.Blazor.Core;
 using Silver.Blazor.Editor.Components.Solution.BusinessEntityComp.EditTab;
 using Silver.Models.EditModel.BusinessEntity;
-using Silver.Models.EditModel.Application;
 using Syncfusion.Blazor.Navigations;
 using Silver.Blazor.Editor.Data;
 

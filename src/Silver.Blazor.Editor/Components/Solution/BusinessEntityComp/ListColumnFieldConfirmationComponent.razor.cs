@@ -1,6 +1,5 @@
 using Microsoft.AspNetCore.Components;
 using System.Collections.Generic;
-using Silver.Blazor.Core;
 using Silver.Models.EditModel.BusinessEntity;
 using Silver.Blazor.Editor.Data;
 

@@ -1,8 +1,6 @@
 using Microsoft.AspNetCore.Components;
 using Silver.Models.EditModel.BusinessEntity;
 using Silver.Models.Enums;
-using Silver.Blazor.CustomComponents.ComboBox;
-using Silver.Services.Editors;
 using Silver.Services.EditorServices;
 using System.ComponentModel.DataAnnotations;
 using System.Reflection.PortableExecutable;
@@ -15,11 +13,9 @@ using Silver.Blazor.ExtendedServices;
 using Silver.Blazor.Editor.Components.General.StateMethodButtons;
 using Silver.Blazor.Editor.Components.General.Dropdowns;
 using Syncfusion.Blazor.DropDowns;
-using Silver.Models.EditModel.Entity;
 using Silver.Models.ViewModels;
 using Silver.Models.Actions;
 using static Silver.Constants.GlobalEnums;
-using static Pluralize.NET.Pluralize;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -49,8 +45,8 @@ namespace Silver.Blazor.Editor.Components.Solution.BusinessEntityComp
 
 
         /// <summary>
-        /// Flat list of every base entity's properties. Drag and drop indices (currentIndex,
-        /// dragOverIndex) refer to positions in this list, not to the rendered order.
+        /// Flat list of every base entity's properties, kept in the rendered order (by
+        /// OrdinalPosition). Drag and drop indices (currentIndex, dragOverIndex) refer to it.
         /// </summary>
         private List<Silver.Models.EditModel.BusinessEntity.Property> cachedProperties;
         private List<string> headerTextList;
@@ -108,10 +104,10 @@ namespace Silver.Blazor.Editor.Components.Solution.BusinessEntityComp
             // group's Add...Cells method emits per row.
             int groupColumns = displayRole switch
             {
-                "Attributes" => 8,
+                "Attributes" => 5,
                 "Label" => 3,
-                "Input" => 8,
-                "List" => 4,
+                "Input" => 9,
+                "List" => 5,
                 "Search" => 2,
                 "Source" => 6,
                 _ => 0
@@ -135,9 +131,10 @@ namespace Silver.Blazor.Editor.Components.Solution.BusinessEntityComp
             builder.OpenElement(25, "tbody");
             if (cachedProperties != null)
             {
-                // Rows follow OrdinalPosition while indices come from list order. After a drop
-                // these two orders agree, because RecacluteOrdinalPositions renumbers the list.
-                foreach (var fprop in cachedProperties.OrderBy(x => x.OrdinalPosition))
+                // Rows follow OrdinalPosition. The list is sorted the same way first, so the
+                // drag and drop indices match the rows drawn.
+                cachedProperties = cachedProperties.OrderBy(x => x.OrdinalPosition).ToList();
+                foreach (var fprop in cachedProperties)
                 {
                     string propertyDataType = GetPropertyDataType(fprop);
 
@@ -278,13 +275,14 @@ namespace Silver.Blazor.Editor.Components.Solution.BusinessEntityComp
                         + "<th>On Add New</th>"
                         + "<th>On Update</th>"
                         + "<th>Is Signature</th>";
-                    // Adds two more columns only in multi-domain solutions. AddSourceCells emits
-                    // two empty cells otherwise, so the body keeps the same width either way.
+                    // Names two more columns only in multi-domain solutions. AddSourceCells emits
+                    // two empty cells otherwise, matched by two empty headers.
                     if (Solution.Configuration.Domains.IsMultiDomain)
                     {
                         sourceHeaders += "<th>Basement Domain</th>"
                             + "<th>Basement DomainI dentifier</th>";
                     }
+                    else sourceHeaders += "<th></th><th></th>";
                     return sourceHeaders;
                 default:
                     return "";

@@ -5,19 +5,12 @@ using Microsoft.AspNetCore.Components.Web.Virtualization;
 using Microsoft.JSInterop;
 using Blazored.Toast.Services;
 using Silver.Models.EditModel.BusinessEntity;
-using Silver.Models.EditModel.BusinessProcess;
 using Pluralize.NET;
-using Silver.Blazor.Core;
-using Silver.Blazor.Components.Display;
 using Silver.Blazor.Editor.Data;
-using Silver.Blazor.Editor.Actions;
-using Silver.Blazor.Components;
 using Syncfusion.Blazor;
 using Syncfusion.Blazor.Navigations;
-using Silver.Models.EditModel.Application;
 using Silver.Constants;
 using Newtonsoft.Json;
-using Silver.Blazor.Extensions;
 
 namespace Silver.Blazor.Editor.Components.Solution.BusinessEntityComp
 {

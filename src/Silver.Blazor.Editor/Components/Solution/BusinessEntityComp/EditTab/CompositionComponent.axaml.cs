@@ -13,6 +13,7 @@ using System.Threading.Tasks;
 using BaseEntity = Silver.Models.EditModel.BusinessEntity.BaseEntity;
 using Property = Silver.Models.EditModel.BusinessEntity.Property;
 using EditModelProperty = Silver.Models.EditModel.Property;
+using Label = Silver.Models.EditModel.BusinessEntity.Label;
 using SfPopups = Syncfusion.Blazor.Popups;
 using SfDropDowns = Syncfusion.Blazor.DropDowns;
 using SfSplitButtons = Syncfusion.Blazor.SplitButtons;
@@ -283,9 +284,9 @@ namespace Silver.Blazor.Editor.Components.Solution.BusinessEntityComp.EditTab
                 RenderModeButton(groupBuilder, 136, "None", false, SBBE.AddNewMode == "None", x => SelectAddEditMode(x, "None"));
                 // Modes that need a security action set to "Block" are disabled. "Both" needs both
                 // Create and Retrieve to be free.
-                RenderModeButton(groupBuilder, 142, "Create", BSE.Security.Create == "Block", SBBE.AddNewMode == "Create", x => SelectAddEditMode(x, "Create"));
-                RenderModeButton(groupBuilder, 148, "Retrieve", BSE.Security.Retrieve == "Block", SBBE.AddNewMode == "Retrieve", x => SelectAddEditMode(x, "Retrieve"));
-                RenderModeButton(groupBuilder, 154, "Both", BSE.Security.Create == "Block" || BSE.Security.Retrieve == "Block", SBBE.AddNewMode == "Both", x => SelectAddEditMode(x, "Both"));
+                RenderModeButton(groupBuilder, 142, "Create", BSE.Security?.Create == "Block", SBBE.AddNewMode == "Create", x => SelectAddEditMode(x, "Create"));
+                RenderModeButton(groupBuilder, 148, "Retrieve", BSE.Security?.Retrieve == "Block", SBBE.AddNewMode == "Retrieve", x => SelectAddEditMode(x, "Retrieve"));
+                RenderModeButton(groupBuilder, 154, "Both", BSE.Security?.Create == "Block" || BSE.Security?.Retrieve == "Block", SBBE.AddNewMode == "Both", x => SelectAddEditMode(x, "Both"));
             }));
             builder.CloseComponent();
             builder.CloseElement();
@@ -301,7 +302,7 @@ namespace Silver.Blazor.Editor.Components.Solution.BusinessEntityComp.EditTab
             builder.AddAttribute(167, "ChildContent", (RenderFragment)(groupBuilder =>
             {
                 RenderModeButton(groupBuilder, 168, "None", false, SBBE.DeleteMode == "None", x => SelectDeleteMode(x, "None"));
-                RenderModeButton(groupBuilder, 174, "Delete", BSE.Security.Delete == "Block", SBBE.DeleteMode == "Delete", x => SelectDeleteMode(x, "Delete"));
+                RenderModeButton(groupBuilder, 174, "Delete", BSE.Security?.Delete == "Block", SBBE.DeleteMode == "Delete", x => SelectDeleteMode(x, "Delete"));
             }));
             builder.CloseComponent();
             builder.CloseElement();
@@ -384,7 +385,7 @@ namespace Silver.Blazor.Editor.Components.Solution.BusinessEntityComp.EditTab
             baseEntityEditModels = baseEntityEditService.GetBaseEntityList(Solution);
 
             //Set WarningIcon Icon for security
-            if(BSE != null && (BSE.Security.Create == "Block" || BSE.Security.Retrieve == "Block" || BSE.Security.Delete == "Block")) {
+            if(BSE != null && (BSE.Security?.Create == "Block" || BSE.Security?.Retrieve == "Block" || BSE.Security?.Delete == "Block")) {
                 showSecurityIcon= true;    
             }
         }
@@ -484,7 +485,7 @@ namespace Silver.Blazor.Editor.Components.Solution.BusinessEntityComp.EditTab
             }
             else
             {
-                be.Name = SBBE.Name;
+                be.Name = selectedBaseEntityEditModel?.Name ?? SBBE.Name;
                 be.CrudPosition = SBBE.CrudPosition;
                 be.AddNewMode = SBBE.AddNewMode;
                 be.Behaviour = SBBE.Behaviour;

@@ -4,16 +4,11 @@ using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using Silver.Blazor.Editor.Components.Solution.BusinessEntityComp.EditTab.PropertiesComponents;
 using Silver.Blazor.Editor.Data;
-using Silver.Blazor.Editor.EditorModel;
 using Silver.Blazor.ExtendedServices;
-using Silver.Blazor.JsonModel;
-using Silver.Blazor.SolutionExplorer;
 using Silver.Models.EditModel;
 using Silver.Models.EditModel.BusinessEntity;
-using Silver.Models.Entities;
-using Silver.Models.Entities.UIEntities;
 using Silver.Services.EditorServices;
-using Silver.Services.Entities;
+using Property = Silver.Models.EditModel.BusinessEntity.Property;
 
 namespace Silver.Blazor.Editor.Components.Solution.BusinessEntityComp.EditTab
 {
@@ -203,10 +198,10 @@ namespace Silver.Blazor.Editor.Components.Solution.BusinessEntityComp.EditTab
                 deletePropertyDisabled = true;
             }
 
-            // When the incoming business entity has the same name as the previous one, this is a
-            // re-render of the same entity. The selection is cleared and kept cleared, so the
-            // address does not select the property again.
-            if (beName == BSE.Name)
+            // When the incoming business entity has another name than the previous one, this
+            // instance now shows another entity. The selection is cleared and kept cleared, so the
+            // address does not select a property of it.
+            if (beName != null && beName != BSE.Name)
             {
                 SelectedProperty = null;
                 propertyDeselected = true;

@@ -19,7 +19,7 @@ namespace Silver.Blazor.Editor.Components.Solution.BusinessEntityComp.ListTab
     {
         [Inject] private JsonSerializerSettings jsonSettings { get; set; }
 
-        [Inject] private Services.EditorServices.IEditorService es { get; set; }
+        [Inject] private Silver.Services.EditorServices.IEditorService es { get; set; }
         [Inject] private IAppUriUpdate uriUpdate { get; set; }
         [Inject] IEditorAppState appState { get; set; }
         [Inject] ISilverJsHandler jsHandler { get; set; }
@@ -377,12 +377,12 @@ namespace Silver.Blazor.Editor.Components.Solution.BusinessEntityComp.ListTab
                         if (Uri.Split("/").Count() > 7 && Uri.Split("/")[7] != null)
                         {
                             var selectedView = Uri.Split("/")[7].ToLower();
-                            // The view segment is lower-cased before matching, so "Attributes" and
-                            // "attributes" both select tab 0. An unknown segment leaves the
+                            // The view segment is lower-cased before matching, so "Attribute" and
+                            // "attribute" both select tab 0. An unknown segment leaves the
                             // current tab index unchanged.
                             switch (selectedView)
                             {
-                                case "attributes":
+                                case "attribute":
                                     bsListSelectedTab = 0;
                                     break;
                                 case "queryextensions":
@@ -498,6 +498,7 @@ namespace Silver.Blazor.Editor.Components.Solution.BusinessEntityComp.ListTab
                 BusinessEntityLists.Remove(bel);
                 belService.Delete(Solution, bel.Name);
                 BusinessEntityLists = belService.GetList(Solution);
+                RelatedList = BusinessEntityLists.Where(x => x.BusinessEntityName == BusinessEntity.Name);
                 appState.InvokeBSEListUpdated();
 
             }
@@ -518,7 +519,9 @@ namespace Silver.Blazor.Editor.Components.Solution.BusinessEntityComp.ListTab
             // The list is reloaded before adding. Any earlier unsaved local change to the
             // collection is replaced by the service's copy.
             BusinessEntityLists = belService.GetList(Solution);
+            RelatedList = BusinessEntityLists.Where(x => x.BusinessEntityName == BusinessEntity.Name);
             BusinessEntityLists.Add(beList);
+            LoadBListProperties(beList);
             es.ApplyChange(Solution, beList);
             // Marks the solution as having unsaved changes.
             appState.AddPendingSolution(Solution);

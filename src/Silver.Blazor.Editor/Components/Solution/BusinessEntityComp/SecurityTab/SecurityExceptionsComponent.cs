@@ -69,6 +69,7 @@ public class SecurityExceptionsComponent : SilverSolutionComponentBase
                 foreach (var exception in BusinessEntity.Security.Exceptions.Exception)
                 {
                     __builder.OpenElement(22, "tr");
+                    __builder.SetKey(exception);
                     // Double-clicking a row opens that row's own modal, found through the
                     // references captured below.
                     __builder.AddAttribute(23, "ondblclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => EditException(exception)));

@@ -69,6 +69,7 @@ public class SecurityFiltersComponent : SilverSolutionComponentBase
                 foreach (var filter in BusinessEntity.Security.Filters.Filter)
                 {
                     __builder.OpenElement(22, "tr");
+                    __builder.SetKey(filter);
                     // The row handler captures the loop variable, so each row opens the modal
                     // bound to its own filter.
                     __builder.AddAttribute(23, "ondblclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => EditFilter(filter)));

@@ -62,12 +62,9 @@ public partial class SecurityPrechecksComponent : SilverSolutionComponentBase
     {
         if (BusinessEntity.Security.PreChecks.PreCheck.Min(x => x.Priority) != precheck.Priority)
         {
-            // Priorities must be consecutive integers. This swaps with the neighbour one step
-            // lower, and First throws if no pre-check holds precheck.Priority - 1. For example, 2
-            // and 3 become 3 and 2.
-            var prevPrecheck = BusinessEntity.Security.PreChecks.PreCheck.First(x => x.Priority == precheck.Priority - 1);
-            prevPrecheck.Priority++;
-            precheck.Priority--;
+            // This swaps with the nearest lower priority, so a gap (e.g. 1 and 3) also works.
+            var prevPrecheck = BusinessEntity.Security.PreChecks.PreCheck.Where(x => x.Priority < precheck.Priority).MaxBy(x => x.Priority);
+            (prevPrecheck.Priority, precheck.Priority) = (precheck.Priority, prevPrecheck.Priority);
         }
         StateHasChanged();
     }
@@ -76,11 +73,9 @@ public partial class SecurityPrechecksComponent : SilverSolutionComponentBase
     {
         if (BusinessEntity.Security.PreChecks.PreCheck.Max(x => x.Priority) != precheck.Priority)
         {
-            // This is the mirror of IncreasePriority. The neighbour at precheck.Priority + 1 must
-            // exist or First throws.
-            var prevPrecheck = BusinessEntity.Security.PreChecks.PreCheck.First(x => x.Priority == precheck.Priority + 1);
-            prevPrecheck.Priority--;
-            precheck.Priority++;
+            // This is the mirror of IncreasePriority: it swaps with the nearest higher priority.
+            var prevPrecheck = BusinessEntity.Security.PreChecks.PreCheck.Where(x => x.Priority > precheck.Priority).MinBy(x => x.Priority);
+            (prevPrecheck.Priority, precheck.Priority) = (precheck.Priority, prevPrecheck.Priority);
         }
         StateHasChanged();
     }

@@ -9,6 +9,7 @@ using Silver.Services.EditorServices;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Label = Silver.Models.EditModel.BusinessEntity.Label;
 
 namespace Silver.Blazor.Editor.Components.Solution.BusinessEntityComp.EditTab.PropertiesComponents
 {

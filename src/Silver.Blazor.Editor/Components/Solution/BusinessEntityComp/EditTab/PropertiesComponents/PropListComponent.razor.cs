@@ -10,7 +10,6 @@ using Microsoft.AspNetCore.Components.Web;
 using Silver.Blazor.Editor.Services;
 using Syncfusion.Blazor.Buttons;
 using Syncfusion.Blazor.Inputs;
-using Silver.Models.Attributes;
 
 
 namespace Silver.Blazor.Editor.Components.Solution.BusinessEntityComp.EditTab.PropertiesComponents;

@@ -1,10 +1,8 @@
 using Microsoft.AspNetCore.Components;
-using Silver.Blazor.Editor.Actions;
 using Silver.Blazor.Editor.Data;
 using Silver.Blazor.Editor.Services;
 using Silver.Configuration;
 using Silver.Models.EditModel.BusinessEntity;
-using Silver.Models.Structures;
 using Silver.Services.EditorServices;
 using Syncfusion.Blazor.Navigations;
 using Label = Silver.Models.EditModel.BusinessEntity.Label;
@@ -51,7 +49,8 @@ namespace Silver.Blazor.Editor.Components.Solution.BusinessEntityComp.EditTab.Pr
             ExpandedItem = "";
             var uri = new UriInfo(false, false, UriInfo.UriEntityType.BseProperty, BSE.Name
                 , ["Properties", SelectedProperty.BaseEntityPropertyName]);
-            uriUpdate.InvokeBSEUriUpdate(uri);
+            ExpandedItemChanged.InvokeAsync(ExpandedItem);
+            if (!IsList) uriUpdate.InvokeBSEUriUpdate(uri);
         }
 
 
@@ -66,7 +65,7 @@ namespace Silver.Blazor.Editor.Components.Solution.BusinessEntityComp.EditTab.Pr
             // Parent is notified first so its copy of ExpandedItem matches before the address
             // changes.
             ExpandedItemChanged.InvokeAsync(ExpandedItem);
-            uriUpdate.InvokeBSEUriUpdate(uri);
+            if (!IsList) uriUpdate.InvokeBSEUriUpdate(uri);
         }
 
 

@@ -2,18 +2,12 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.JSInterop;
-using Silver.Actions;
-using Silver.ApiClient.Authentication;
 using Silver.Blazor.ExtendedServices;
 using Silver.Configuration;
-using Silver.DataProvider;
 using Silver.Extensions;
 using Silver.Models.EditModel.BusinessEntity;
-using Silver.Models.EditModel.ExecuteProcessStep.HardCoded;
 using Silver.Models.ViewModels;
-using Silver.Services.AuthenticationServices;
 using Silver.Services.EditorServices;
-using Silver.Services.PatchServices;
 using Syncfusion.Blazor.Popups;
 using Syncfusion.Blazor.Schedule;
 using System.Linq.Expressions;
@@ -214,9 +208,9 @@ namespace Silver.Blazor.Editor.Components.Solution.BusinessEntityComp.SecurityTa
             builder.CloseElement();
             builder.CloseElement();
 
-            // Only the exact string "In" selects the lookup editor. Any other value, including
+            // Only the operator "In" selects the lookup editor. Any other value, including
             // null, shows the Values selector instead.
-            if (Filter.InLookUp == "In")
+            if (Filter.Operator == "In")
             {
                 builder.OpenElement(92, "tr");
                 builder.AddMarkupContent(93, "<td colspan=\"10\">In-Lookup</td>");

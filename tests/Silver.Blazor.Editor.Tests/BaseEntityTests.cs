@@ -1,0 +1,300 @@
+using Bunit;
+using Microsoft.AspNetCore.Components;
+using Microsoft.Extensions.DependencyInjection;
+using Silver.Application;
+using Silver.Blazor.Editor.Components.Solution.BaseEntityComp;
+using Silver.Models.EditModel;
+using Silver.Services;
+using Syncfusion.Blazor.Navigations;
+using Xunit;
+using BusinessBaseEntity = Silver.Models.EditModel.BusinessEntity.BaseEntity;
+using BusinessEntityEditModel = Silver.Models.EditModel.BusinessEntity.BusinessEntityEditModel;
+using BusinessProperty = Silver.Models.EditModel.BusinessEntity.Property;
+
+namespace Silver.Blazor.Editor.Tests
+{
+    /// <summary>
+    /// The base-entity jobs (J40-J47) through the program's router: the base entity page and "/".
+    /// The database ones read the demo database (silver_demo) that .ci/run loads.
+    /// </summary>
+    public class BaseEntityTests : EditorTestContext
+    {
+        private const string CustomerPage = "/Editor/7/BaseEntities/Customer";
+
+        private SilverSolution Solution => Services.GetRequiredService<ISolutionService>().Solution;
+        private NavigationManager Navigation => Services.GetRequiredService<NavigationManager>();
+
+        private List<string> Names(string baseEntity) =>
+            Solution.BaseEntities.First(x => x.Name == baseEntity).Properties.Property.Select(p => p.BaseEntityPropertyName).ToList();
+
+        private BusinessEntityEditModel Customers => Solution.BusinessEntities.First(x => x.Name == "Customers");
+
+        private IRenderedComponent<Routes> Open(string path)
+        {
+            Navigation.NavigateTo(path);
+            return Render<Routes>();
+        }
+
+        /// <summary>Opens a base entity page once its header has read the table's columns.</summary>
+        private IRenderedComponent<Routes> OpenPage(string path)
+        {
+            var app = Open(path);
+            var header = app.FindComponent<AddPropertyDialog>();
+            header.WaitForState(() => header.RenderCount > 1);
+            return app;
+        }
+
+        private static IRenderedComponent<BaseEntityPropertyListRowComponent> Row(IRenderedComponent<Routes> app, string property) =>
+            app.FindComponents<BaseEntityPropertyListRowComponent>().First(r => r.Instance.Property.BaseEntityPropertyName == property);
+
+        /// <summary>Right-clicks a row (the menu's JS calls OpenMenu) and picks an item.</summary>
+        private static void RowMenu(IRenderedComponent<Routes> app, string property, string item)
+        {
+            var menu = Row(app, property).FindComponent<SfContextMenu<MenuItem>>();
+            menu.InvokeAsync(() => menu.Instance.OpenMenu(0, 0)).Wait();
+            app.FindAll("li.e-menu-item").First(li => li.TextContent == item).Click();
+        }
+
+        private static void AddNewProperty(IRenderedComponent<Routes> app, string name, string dataType)
+        {
+            var dialog = app.FindComponent<AddNewPropertyDialog>();
+            dialog.Find("input").Change(name);
+            dialog.Find("select").Change(dataType);
+            dialog.FindAll("button").First(b => b.TextContent.Trim() == "Add").Click();
+        }
+
+        private static void Click(IRenderedComponent<Routes> app, string selector, string text) =>
+            app.FindAll(selector).First(b => b.TextContent.Trim() == text).Click();
+
+        [Fact]
+        public void J40_AddsAPropertyFromTheHeader_AndRefusesADuplicateName()
+        {
+            var app = OpenPage(CustomerPage);
+            app.Find("button.e-split-btn").Click();
+
+            AddNewProperty(app, " e mail", "string");
+            Assert.Contains("Name does existed!", app.FindComponent<AddNewPropertyDialog>().Markup);
+            Assert.Equal(4, Names("Customer").Count);
+
+            AddNewProperty(app, "Nick Name", "string");
+            var added = Solution.BaseEntities[0].Properties.Property.Single(p => p.BaseEntityPropertyName == "NickName");
+            Assert.Equal(("string", true), (added.DataType, added.DbColumnInfo.IsNewColumn));
+            Assert.Empty(app.FindComponents<AddNewPropertyDialog>());
+            Assert.NotNull(Row(app, "NickName"));
+        }
+
+        [Fact]
+        public void J40_AddsAPropertyAfterTheRowFromItsMenu()
+        {
+            var app = OpenPage(CustomerPage);
+            RowMenu(app, "Name", "Add");
+            AddNewProperty(app, "Nickname", "string");
+
+            Assert.Equal(new[] { "Id", "Name", "Nickname", "Email", "CreatedOn" }, Names("Customer"));
+            Assert.Equal(5, app.FindComponents<BaseEntityPropertyListRowComponent>().Count);
+        }
+
+        [Fact]
+        public void J41_AddsADatabaseColumnToTheBaseEntityAndTheCheckedBusinessEntities()
+        {
+            var app = OpenPage(CustomerPage);
+            Click(app, "li.e-item", "From Database");
+            app.WaitForAssertion(() => Assert.Contains("Phone", app.FindComponent<AddPropertyDialog>().Markup));
+
+            var columnRow = app.FindComponent<AddPropertyToBusinessEntityDialog>();
+            columnRow.Find("button.btn-primary").Click();
+            Assert.Contains("Customers", columnRow.Markup);
+            columnRow.Find("input[type=checkbox]").Change(true);
+            Click(app, "button", "Continue");
+
+            Assert.Contains("Phone", Names("Customer"));
+            var reference = Customers.BaseEntity.First(x => x.Name == "Customer").Property.Single(p => p.BaseEntityPropertyName == "Phone");
+            Assert.Equal((false, false, "true"), (reference.Input.ShowOnAddNew, reference.Input.ShowOnUpdate, reference.Input.ReadOnly));
+            app.WaitForAssertion(() => Assert.Contains("No available property found!", app.FindComponent<AddPropertyDialog>().Markup));
+        }
+
+        [Fact]
+        public void J41_RowMenuAddFromDatabaseOpensTheSameListForThatBaseEntity()
+        {
+            var app = OpenPage(CustomerPage);
+            RowMenu(app, "Email", "Add From Database");
+            var fromDb = Row(app, "Email").FindComponent<AddPropertyDialog>();
+            fromDb.WaitForAssertion(() => Assert.Contains("Phone", fromDb.Markup));
+
+            fromDb.Find("button.btn-primary").Click();
+            Click(app, "button", "Continue");
+
+            Assert.Contains("Phone", Names("Customer"));
+            Assert.DoesNotContain(Customers.BaseEntity[0].Property, p => p.BaseEntityPropertyName == "Phone");
+            app.Find("button.e-dlg-closeicon-btn").Click();
+            Assert.Empty(Row(app, "Email").FindComponents<AddPropertyDialog>());
+        }
+
+        [Fact]
+        public void J42_DeletesFromTheRowButton_AndRemovesTheReferences_EvenWhenTheLastBusinessEntityLacksIt()
+        {
+            // S10: a second business entity on Customer, listed last, without Email.
+            var contacts = new BusinessEntityEditModel { Name = "Contacts" };
+            contacts.BaseEntity.Add(new BusinessBaseEntity { Name = "Customer" });
+            contacts.BaseEntity[0].Property.Add(new BusinessProperty { BaseEntityPropertyName = "Name" });
+            Solution.BusinessEntities.Add(contacts);
+            var app = OpenPage(CustomerPage);
+
+            Assert.NotNull(Row(app, "Id").Find("button.disabled-button"));
+            Row(app, "Email").Find("button[title='Remove property']").Click();
+            Assert.Contains("Its reference in listed BusinessEntities will be removed", app.Markup);
+            Click(app, "button", "Delete anyway!");
+
+            Assert.DoesNotContain("Email", Names("Customer"));
+            Assert.DoesNotContain(Customers.BaseEntity[0].Property, p => p.BaseEntityPropertyName == "Email");
+            Assert.Equal(3, app.FindComponents<BaseEntityPropertyListRowComponent>().Count);
+        }
+
+        [Fact]
+        public void J42_DeletesFromTheRowMenu_AndTheRowLeavesTheList_ButASystemPropertyHasNoDelete()
+        {
+            var app = OpenPage(CustomerPage);
+            RowMenu(app, "CreatedOn", "Delete");
+            Click(app, "button", "Delete anyway!");
+
+            Assert.DoesNotContain("CreatedOn", Names("Customer"));
+            Assert.DoesNotContain(app.FindComponents<BaseEntityPropertyListRowComponent>(), r => r.Instance.Property.BaseEntityPropertyName == "CreatedOn");
+
+            var menu = Row(app, "Id").FindComponent<SfContextMenu<MenuItem>>();
+            Assert.DoesNotContain(menu.Instance.Items, i => i.Id == "Delete");
+        }
+
+        [Fact]
+        public void J43_SelectingARowShowsItsEditorAndAddress_AndTheMenuMovesIt()
+        {
+            var app = OpenPage(CustomerPage);
+            Row(app, "Email").Find("tr").Click();
+
+            Assert.EndsWith("/Editor/7/BaseEntities/Customer/Properties/Email", Navigation.Uri);
+            Assert.Same(Row(app, "Email").Instance.Property, app.FindComponent<BaseEntityPropertyComponent>().Instance.Property);
+            Assert.Contains("active", Row(app, "Email").Find("tr").ClassName);
+
+            RowMenu(app, "Email", "Move Up");
+            Assert.Equal(new[] { "Id", "Email", "Name", "CreatedOn" }, Names("Customer"));
+            RowMenu(app, "Id", "Move Down");
+            Assert.Equal(new[] { "Email", "Id", "Name", "CreatedOn" }, Names("Customer"));
+        }
+
+        [Fact]
+        public void J44_EditsABaseProperty_NameChecks_IdentityAndMaxLengthAreKept()
+        {
+            var app = OpenPage(CustomerPage + "/Properties/Id/Attributes");
+            var editor = app.FindComponent<BaseEntityPropertyComponent>();
+            var id = editor.Instance.Property;
+
+            // S13: identity increment and seed are kept.
+            Assert.True(id.IsIdentity);
+            editor.FindAll("input.e-numerictextbox")[0].Change("2");
+            editor.FindAll("input.e-numerictextbox")[1].Change("100");
+            Assert.Equal((2, 100), (id.IdentityIncrement, id.IdentitySeed));
+
+            // The lock opens the name; a database column's name is refused on focus-out.
+            editor.Find("button.btn-sm").Click();
+            var name = editor.Find("input.e-textbox");
+            name.Change("Phone");
+            name.FocusOut();
+            Assert.Contains("Name Exists in Database", editor.Markup);
+        }
+
+        [Fact]
+        public void J44_ANewColumnNameClashIsShown_AndMaxLengthIsBound()
+        {
+            var app = OpenPage(CustomerPage);
+            RowMenu(app, "Name", "Add");
+            AddNewProperty(app, "Code", "string");
+            RowMenu(app, "Code", "Add");
+            AddNewProperty(app, "Extra", "string");
+            var code = Solution.BaseEntities[0].Properties.Property.Single(p => p.BaseEntityPropertyName == "Code");
+            code.DataStorageType = "Database";
+            Navigation.NavigateTo(CustomerPage + "/Properties/Code/Input");
+            var editor = app.FindComponent<BaseEntityPropertyComponent>();
+
+            // S12: "Max Length" edits MaxLength, not the file size.
+            var maxLength = editor.FindAll("label").First(l => l.TextContent == "Max Length").ParentElement.QuerySelector("input");
+            maxLength.Change("40");
+            Assert.Equal((40, 0), (code.Input.MaxLength, code.Input.MaxFileSize));
+
+            Navigation.NavigateTo(CustomerPage + "/Properties/Extra/Attributes");
+            editor.Find("button.btn-sm").Click();
+            var name = editor.Find("input.e-textbox");
+            name.Change("Code");
+            name.FocusOut();
+            Assert.Contains("Name Exists!", editor.Markup);
+        }
+
+        [Fact]
+        public void J45_CreatesABaseEntityFromAnUnmappedTable_WithItsNameChecks()
+        {
+            var app = Open("/");
+            var single = app.FindComponent<AddSingleBaseEntityComponent>();
+            Assert.Equal(new[] { "Invoice" }, single.FindAll("datalist option").Select(o => o.GetAttribute("value")));
+
+            single.Find("span.e-combobox input").Change("Invoice");
+            var name = single.Find("#BaseEntityNameTextbox");
+            name.Change("");
+            Click(app, "button", "Create Base Entity");
+            Assert.Contains("BaseEntityName is Required", single.Markup);
+            single.Find("#BaseEntityNameTextbox").Change("Customer");
+            Assert.Contains("Base Entity already exists!", single.Markup);
+
+            single.Find("#BaseEntityNameTextbox").Change("Invoice");
+            Click(app, "button", "Create Base Entity");
+            Assert.Equal(new[] { "Id", "CustomerId", "Total", "IssuedOn" }, Names("Invoice"));
+            app.WaitForAssertion(() => Assert.Contains("BaseEntity Invoice was created!", app.Markup));
+        }
+
+        private static void NewBaseEntity(IRenderedComponent<Routes> app, string name, string table)
+        {
+            var dialog = app.FindComponent<Components.Solution.BaseEntityComp.NewBaseEntity.NewBaseEntityComponent>();
+            dialog.FindAll("input")[0].Change(name);
+            dialog.FindAll("input")[1].Change(table);
+            Click(app, "button", "Apply");
+        }
+
+        [Theory]
+        [InlineData("", "Orders", "Name field is empty")]
+        [InlineData("customer", "Orders", "Name exist")]
+        [InlineData("Orders", "Orders", "BaseEntity name must be singluar")]
+        [InlineData("Order", " ", "Name field is empty")]
+        [InlineData("Order", "product", "Name exist in Database")]
+        [InlineData("Order", "Order", "Database table name must be plural")]
+        public void J46_NewBaseEntityRefuses(string name, string table, string message)
+        {
+            var app = Open("/");
+            Click(app, "button", "New Base Entity");
+            NewBaseEntity(app, name, table);
+
+            Assert.Contains(message, app.Find(".e-dialog .text-danger").TextContent);
+            Assert.Equal(3, Solution.BaseEntities.Count);
+        }
+
+        [Fact]
+        public void J46_CreatesANewBaseEntityAndOpensItsPage()
+        {
+            var app = Open("/");
+            Click(app, "button", "New Base Entity");
+            NewBaseEntity(app, "Sales Order", "Sales Orders");
+
+            var created = Solution.BaseEntities.Single(x => x.Name == "SalesOrder");
+            Assert.Equal(("SilverDemo", "SalesOrders"), (created.Domain.OleDB.OleDBIdentifier, created.Domain.OleDB.DataTableName));
+            Assert.EndsWith("/Editor/7/BaseEntities/SalesOrder", Navigation.Uri);
+            app.WaitForAssertion(() => Assert.Contains("New BaseEntity added", app.Markup));
+            Assert.NotNull(app.FindComponent<AddPropertyDialog>());
+        }
+
+        [Fact]
+        public void J47_ShowsTheTableScriptOfTheBaseEntity()
+        {
+            var app = OpenPage(CustomerPage);
+            var source = app.FindComponent<Components.Solution.BaseEntityComp.SourceComponents.BaseEntitySourceComponent>().Markup;
+            Assert.Contains("CREATE TABLE", source);
+            Assert.Contains("silver_demo", source);
+            Assert.Contains("Email", source);
+        }
+    }
+}
