@@ -99,9 +99,10 @@ namespace Syncfusion.Blazor.Popups
             }
             builder.OpenElement(9, "div");
             builder.AddMultipleAttributes(10, HtmlAttributes);
-            builder.AddAttribute(11, "class", "e-dialog e-popup");
+            // Hidden, the box keeps its children (their events stay registered) but is no dialog.
+            builder.AddAttribute(11, "class", Shown ? "e-dialog e-popup" : null);
             builder.AddAttribute(12, StandIn.Scope);
-            builder.AddAttribute(13, "role", "dialog");
+            builder.AddAttribute(13, "role", Shown ? "dialog" : null);
             builder.AddAttribute(14, "tabindex", "-1");
             builder.AddAttribute(15, "style", "position:relative;display:flex;flex-direction:column;max-width:95vw;max-height:90vh;overflow:auto;background:#fff;width:" + (string.IsNullOrEmpty(Width) ? "auto" : Width));
             builder.AddAttribute(16, "onkeydown", EventCallback.Factory.Create<KeyboardEventArgs>(this, e => CloseOnEscape && e.Key == "Escape" ? CloseByUser() : Task.CompletedTask));

@@ -47,30 +47,35 @@ namespace Silver.Blazor.Editor.Tests
         private static IRenderedComponent<BaseEntityPropertyListRowComponent> Row(IRenderedComponent<Routes> app, string property) =>
             app.FindComponents<BaseEntityPropertyListRowComponent>().First(r => r.Instance.Property.BaseEntityPropertyName == property);
 
+        /// <summary>
+        /// The header reads the table again (async) whenever the page renders, so a find and its event
+        /// run in one dispatcher turn, before another render can change the handlers.
+        /// </summary>
+        private static void On(IRenderedComponent<Routes> app, Action act) => app.InvokeAsync(act).GetAwaiter().GetResult();
+
+        private static void Click(IRenderedComponent<Routes> app, string selector, string text) =>
+            On(app, () => app.FindAll(selector).First(b => b.TextContent.Trim() == text).Click());
+
         /// <summary>Right-clicks a row (the menu's JS calls OpenMenu) and picks an item.</summary>
         private static void RowMenu(IRenderedComponent<Routes> app, string property, string item)
         {
             var menu = Row(app, property).FindComponent<SfContextMenu<MenuItem>>();
-            menu.InvokeAsync(() => menu.Instance.OpenMenu(0, 0)).Wait();
-            app.FindAll("li.e-menu-item").First(li => li.TextContent == item).Click();
+            menu.InvokeAsync(() => menu.Instance.OpenMenu(0, 0)).GetAwaiter().GetResult();
+            Click(app, "li.e-menu-item", item);
         }
 
         private static void AddNewProperty(IRenderedComponent<Routes> app, string name, string dataType)
         {
-            var dialog = app.FindComponent<AddNewPropertyDialog>();
-            dialog.Find("input").Change(name);
-            dialog.Find("select").Change(dataType);
-            dialog.FindAll("button").First(b => b.TextContent.Trim() == "Add").Click();
+            On(app, () => app.FindComponent<AddNewPropertyDialog>().Find("input").Change(name));
+            On(app, () => app.FindComponent<AddNewPropertyDialog>().Find("select").Change(dataType));
+            On(app, () => app.FindComponent<AddNewPropertyDialog>().FindAll("button").First(b => b.TextContent.Trim() == "Add").Click());
         }
-
-        private static void Click(IRenderedComponent<Routes> app, string selector, string text) =>
-            app.FindAll(selector).First(b => b.TextContent.Trim() == text).Click();
 
         [Fact]
         public void J40_AddsAPropertyFromTheHeader_AndRefusesADuplicateName()
         {
             var app = OpenPage(CustomerPage);
-            app.Find("button.e-split-btn").Click();
+            On(app, () => app.Find("button.e-split-btn").Click());
 
             AddNewProperty(app, " e mail", "string");
             Assert.Contains("Name does existed!", app.FindComponent<AddNewPropertyDialog>().Markup);
@@ -101,10 +106,9 @@ namespace Silver.Blazor.Editor.Tests
             Click(app, "li.e-item", "From Database");
             app.WaitForAssertion(() => Assert.Contains("Phone", app.FindComponent<AddPropertyDialog>().Markup));
 
-            var columnRow = app.FindComponent<AddPropertyToBusinessEntityDialog>();
-            columnRow.Find("button.btn-primary").Click();
-            Assert.Contains("Customers", columnRow.Markup);
-            columnRow.Find("input[type=checkbox]").Change(true);
+            On(app, () => app.FindComponent<AddPropertyToBusinessEntityDialog>().Find("button.btn-primary").Click());
+            Assert.Contains("Customers", app.FindComponent<AddPropertyToBusinessEntityDialog>().Markup);
+            On(app, () => app.FindComponent<AddPropertyToBusinessEntityDialog>().Find("input[type=checkbox]").Change(true));
             Click(app, "button", "Continue");
 
             Assert.Contains("Phone", Names("Customer"));
@@ -121,12 +125,12 @@ namespace Silver.Blazor.Editor.Tests
             var fromDb = Row(app, "Email").FindComponent<AddPropertyDialog>();
             fromDb.WaitForAssertion(() => Assert.Contains("Phone", fromDb.Markup));
 
-            fromDb.Find("button.btn-primary").Click();
+            On(app, () => fromDb.Find("button.btn-primary").Click());
             Click(app, "button", "Continue");
 
             Assert.Contains("Phone", Names("Customer"));
             Assert.DoesNotContain(Customers.BaseEntity[0].Property, p => p.BaseEntityPropertyName == "Phone");
-            app.Find("button.e-dlg-closeicon-btn").Click();
+            On(app, () => app.Find("button.e-dlg-closeicon-btn").Click());
             Assert.Empty(Row(app, "Email").FindComponents<AddPropertyDialog>());
         }
 
@@ -141,7 +145,7 @@ namespace Silver.Blazor.Editor.Tests
             var app = OpenPage(CustomerPage);
 
             Assert.NotNull(Row(app, "Id").Find("button.disabled-button"));
-            Row(app, "Email").Find("button[title='Remove property']").Click();
+            On(app, () => Row(app, "Email").Find("button[title='Remove property']").Click());
             Assert.Contains("Its reference in listed BusinessEntities will be removed", app.Markup);
             Click(app, "button", "Delete anyway!");
 
@@ -168,7 +172,7 @@ namespace Silver.Blazor.Editor.Tests
         public void J43_SelectingARowShowsItsEditorAndAddress_AndTheMenuMovesIt()
         {
             var app = OpenPage(CustomerPage);
-            Row(app, "Email").Find("tr").Click();
+            On(app, () => Row(app, "Email").Find("tr").Click());
 
             Assert.EndsWith("/Editor/7/BaseEntities/Customer/Properties/Email", Navigation.Uri);
             Assert.Same(Row(app, "Email").Instance.Property, app.FindComponent<BaseEntityPropertyComponent>().Instance.Property);
@@ -181,7 +185,7 @@ namespace Silver.Blazor.Editor.Tests
         }
 
         [Fact]
-        public void J44_EditsABaseProperty_NameChecks_IdentityAndMaxLengthAreKept()
+        public void J44_KeepsIdentityIncrementAndSeed_AndRefusesADatabaseColumnName()
         {
             var app = OpenPage(CustomerPage + "/Properties/Id/Attributes");
             var editor = app.FindComponent<BaseEntityPropertyComponent>();
@@ -189,15 +193,14 @@ namespace Silver.Blazor.Editor.Tests
 
             // S13: identity increment and seed are kept.
             Assert.True(id.IsIdentity);
-            editor.FindAll("input.e-numerictextbox")[0].Change("2");
-            editor.FindAll("input.e-numerictextbox")[1].Change("100");
+            On(app, () => editor.FindAll("input.e-numerictextbox")[0].Change("2"));
+            On(app, () => editor.FindAll("input.e-numerictextbox")[1].Change("100"));
             Assert.Equal((2, 100), (id.IdentityIncrement, id.IdentitySeed));
 
             // The lock opens the name; a database column's name is refused on focus-out.
-            editor.Find("button.btn-sm").Click();
-            var name = editor.Find("input.e-textbox");
-            name.Change("Phone");
-            name.FocusOut();
+            On(app, () => editor.Find("button.btn-sm").Click());
+            On(app, () => editor.Find("input.e-textbox").Change("Phone"));
+            On(app, () => editor.Find("input.e-textbox").FocusOut());
             Assert.Contains("Name Exists in Database", editor.Markup);
         }
 
@@ -211,19 +214,17 @@ namespace Silver.Blazor.Editor.Tests
             AddNewProperty(app, "Extra", "string");
             var code = Solution.BaseEntities[0].Properties.Property.Single(p => p.BaseEntityPropertyName == "Code");
             code.DataStorageType = "Database";
-            Navigation.NavigateTo(CustomerPage + "/Properties/Code/Input");
+            On(app, () => Navigation.NavigateTo(CustomerPage + "/Properties/Code/Input"));
             var editor = app.FindComponent<BaseEntityPropertyComponent>();
 
             // S12: "Max Length" edits MaxLength, not the file size.
-            var maxLength = editor.FindAll("label").First(l => l.TextContent == "Max Length").ParentElement.QuerySelector("input");
-            maxLength.Change("40");
+            On(app, () => editor.FindAll("label").First(l => l.TextContent == "Max Length").ParentElement.QuerySelector("input").Change("40"));
             Assert.Equal((40, 0), (code.Input.MaxLength, code.Input.MaxFileSize));
 
-            Navigation.NavigateTo(CustomerPage + "/Properties/Extra/Attributes");
-            editor.Find("button.btn-sm").Click();
-            var name = editor.Find("input.e-textbox");
-            name.Change("Code");
-            name.FocusOut();
+            On(app, () => Navigation.NavigateTo(CustomerPage + "/Properties/Extra/Attributes"));
+            On(app, () => editor.Find("button.btn-sm").Click());
+            On(app, () => editor.Find("input.e-textbox").Change("Code"));
+            On(app, () => editor.Find("input.e-textbox").FocusOut());
             Assert.Contains("Name Exists!", editor.Markup);
         }
 
@@ -234,15 +235,14 @@ namespace Silver.Blazor.Editor.Tests
             var single = app.FindComponent<AddSingleBaseEntityComponent>();
             Assert.Equal(new[] { "Invoice" }, single.FindAll("datalist option").Select(o => o.GetAttribute("value")));
 
-            single.Find("span.e-combobox input").Change("Invoice");
-            var name = single.Find("#BaseEntityNameTextbox");
-            name.Change("");
+            On(app, () => single.Find("span.e-combobox input").Change("Invoice"));
+            On(app, () => single.Find("#BaseEntityNameTextbox").Change(""));
             Click(app, "button", "Create Base Entity");
             Assert.Contains("BaseEntityName is Required", single.Markup);
-            single.Find("#BaseEntityNameTextbox").Change("Customer");
+            On(app, () => single.Find("#BaseEntityNameTextbox").Change("Customer"));
             Assert.Contains("Base Entity already exists!", single.Markup);
 
-            single.Find("#BaseEntityNameTextbox").Change("Invoice");
+            On(app, () => single.Find("#BaseEntityNameTextbox").Change("Invoice"));
             Click(app, "button", "Create Base Entity");
             Assert.Equal(new[] { "Id", "CustomerId", "Total", "IssuedOn" }, Names("Invoice"));
             app.WaitForAssertion(() => Assert.Contains("BaseEntity Invoice was created!", app.Markup));
@@ -251,8 +251,8 @@ namespace Silver.Blazor.Editor.Tests
         private static void NewBaseEntity(IRenderedComponent<Routes> app, string name, string table)
         {
             var dialog = app.FindComponent<Components.Solution.BaseEntityComp.NewBaseEntity.NewBaseEntityComponent>();
-            dialog.FindAll("input")[0].Change(name);
-            dialog.FindAll("input")[1].Change(table);
+            On(app, () => dialog.FindAll("input")[0].Change(name));
+            On(app, () => dialog.FindAll("input")[1].Change(table));
             Click(app, "button", "Apply");
         }
 

@@ -226,6 +226,7 @@ namespace Silver.Blazor.Editor.Tests
             app.Find("button[title='Add more properties of CustomerAddress']").Click();
             AddAvailable(app, "Id");
             Assert.Equal(new[] { "CustomerId", "City", "PostalCode", "Id" }, Names("Customers", "CustomerAddress"));
+            app.Find(".e-dlg-closeicon-btn").Click();
 
             Entity("Customers").BaseEntity[1].Property.RemoveAt(3);
             RowMenu(app, "CustomerId", "Add");

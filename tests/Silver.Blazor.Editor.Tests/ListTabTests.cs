@@ -80,6 +80,7 @@ namespace Silver.Blazor.Editor.Tests
             Assert.Contains("No BEList", cut.Markup);
             Assert.Null(List("CustomerList"));
             Assert.NotNull(List("ProductList"));
+            Assert.Same(solution, Services.GetRequiredService<IEditorAppState>().PendingSolution);
         }
 
         [Fact]
@@ -96,6 +97,7 @@ namespace Silver.Blazor.Editor.Tests
             Assert.Contains("disabled-button", Row(cut, "CustomerList").QuerySelector("button").ClassName);
             Assert.Equal(new[] { "CustomerList", "CustomerSchedule" }, ListNames(cut));
             Assert.NotNull(List("CustomerSchedule"));
+            Assert.Null(Services.GetRequiredService<IEditorAppState>().PendingSolution);
         }
 
         [Fact]

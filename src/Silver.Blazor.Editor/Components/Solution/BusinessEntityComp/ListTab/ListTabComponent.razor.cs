@@ -497,6 +497,7 @@ namespace Silver.Blazor.Editor.Components.Solution.BusinessEntityComp.ListTab
                 // the delete, so the in-memory state matches the stored one.
                 BusinessEntityLists.Remove(bel);
                 belService.Delete(Solution, bel.Name);
+                appState.AddPendingSolution(Solution);
                 BusinessEntityLists = belService.GetList(Solution);
                 RelatedList = BusinessEntityLists.Where(x => x.BusinessEntityName == BusinessEntity.Name);
                 appState.InvokeBSEListUpdated();
