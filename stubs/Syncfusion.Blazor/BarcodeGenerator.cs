@@ -9,11 +9,10 @@ namespace Syncfusion.Blazor.BarcodeGenerator
     /// <summary>Draws the code's place: a box of the given size in the given colour showing the value as text (no real code).</summary>
     internal static class CodeBox
     {
-        internal static void Render(RenderTreeBuilder builder, object host, string cssClass, string kind, string width, string height, string foreColor, string value, Dictionary<string, object> attributes, RenderFragment childContent)
+        internal static void Render(RenderTreeBuilder builder, object host, string cssClass, string kind, string width, string height, string foreColor, string value, RenderFragment childContent)
         {
             string color = string.IsNullOrEmpty(foreColor) ? "#000" : foreColor;
             builder.OpenElement(0, "div");
-            builder.AddMultipleAttributes(1, attributes);
             builder.AddAttribute(2, "class", cssClass);
             builder.AddAttribute(3, StandIn.Scope);
             builder.AddAttribute(4, "title", kind + ": " + value);
@@ -52,10 +51,9 @@ namespace Syncfusion.Blazor.BarcodeGenerator
         [Parameter] public string Value { get; set; }
         [Parameter] public string ForeColor { get; set; }
         [Parameter] public RenderFragment ChildContent { get; set; }
-        [Parameter(CaptureUnmatchedValues = true)] public Dictionary<string, object> HtmlAttributes { get; set; }
 
         protected override void BuildRenderTree(RenderTreeBuilder builder) =>
-            CodeBox.Render(builder, this, "e-barcode", Type.ToString(), Width, Height, ForeColor, Value, HtmlAttributes, ChildContent);
+            CodeBox.Render(builder, this, "e-barcode", Type.ToString(), Width, Height, ForeColor, Value, ChildContent);
     }
 
     /// <summary>Shows the barcode's value as text under it while Visibility is true.</summary>
@@ -75,10 +73,9 @@ namespace Syncfusion.Blazor.BarcodeGenerator
         [Parameter] public string Value { get; set; }
         [Parameter] public string ForeColor { get; set; }
         [Parameter] public RenderFragment ChildContent { get; set; }
-        [Parameter(CaptureUnmatchedValues = true)] public Dictionary<string, object> HtmlAttributes { get; set; }
 
         protected override void BuildRenderTree(RenderTreeBuilder builder) =>
-            CodeBox.Render(builder, this, "e-qrcode", "QR code", Width, Height, ForeColor, Value, HtmlAttributes, ChildContent);
+            CodeBox.Render(builder, this, "e-qrcode", "QR code", Width, Height, ForeColor, Value, ChildContent);
     }
 
     /// <summary>Shows the QR code's value as text under it while Visibility is true.</summary>

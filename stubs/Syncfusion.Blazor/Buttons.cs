@@ -19,13 +19,11 @@ namespace Syncfusion.Blazor.Buttons
         [Parameter] public Expression<Func<TChecked>> CheckedExpression { get; set; }
         [Parameter] public EventCallback<ChangeEventArgs<TChecked>> ValueChange { get; set; }
         [Parameter] public string CssClass { get; set; }
-        [Parameter(CaptureUnmatchedValues = true)] public Dictionary<string, object> HtmlAttributes { get; set; }
 
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
             bool on = Toggle.IsOn(Checked);
             builder.OpenElement(0, "label");
-            builder.AddMultipleAttributes(1, HtmlAttributes);
             builder.AddAttribute(2, "class", StandIn.Css("e-switch-wrapper", CssClass, on ? "e-switch-active" : null));
             builder.AddAttribute(3, StandIn.Scope);
             builder.OpenElement(4, "input");
@@ -55,13 +53,11 @@ namespace Syncfusion.Blazor.Buttons
         [Parameter] public TChecked Checked { get; set; }
         [Parameter] public EventCallback<TChecked> CheckedChanged { get; set; }
         [Parameter] public Expression<Func<TChecked>> CheckedExpression { get; set; }
-        [Parameter(CaptureUnmatchedValues = true)] public Dictionary<string, object> HtmlAttributes { get; set; }
 
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
             bool on = Toggle.IsOn(Checked);
             builder.OpenElement(0, "input");
-            builder.AddMultipleAttributes(1, HtmlAttributes);
             builder.AddAttribute(2, "type", "checkbox");
             builder.AddAttribute(3, "class", "e-checkbox");
             builder.AddAttribute(4, "checked", on);

@@ -10,12 +10,10 @@ namespace Syncfusion.Blazor.DropDowns
 {
     public enum FilterType { Contains }
 
-    /// <summary>Raised after the value changed: the new and previous value and the chosen item.</summary>
+    /// <summary>Raised after the value changed, with the new value.</summary>
     public class ChangeEventArgs<TValue, TItem>
     {
         public TValue Value { get; set; }
-        public TValue PreviousValue { get; set; }
-        public TItem ItemData { get; set; }
     }
 
     /// <summary>Raised when an item is picked, before the value changes; Cancel keeps the old value.</summary>
@@ -35,7 +33,7 @@ namespace Syncfusion.Blazor.DropDowns
     internal interface IComboEvents
     {
         Task<bool> SelectAsync(object item, string text);
-        Task ChangedAsync(object value, object previous, object item, string text);
+        Task ChangedAsync(object value);
     }
 
     /// <summary>The list of an SfComboBox, which its events find untyped.</summary>
@@ -98,18 +96,6 @@ namespace Syncfusion.Blazor.DropDowns
         internal IEnumerable<IGrouping<string, TItem>> Groups(IEnumerable<TItem> items) =>
             items.GroupBy(i => string.IsNullOrEmpty(GroupBy) ? null : StandIn.Field(i, GroupBy)?.ToString());
 
-        /// <summary>Renders a list's children (field settings, events, templates) inside a cascading value of the list.</summary>
-        internal static void RenderChildren<THost>(RenderTreeBuilder builder, int sequence, THost host, RenderFragment childContent)
-        {
-            builder.OpenRegion(sequence);
-            builder.OpenComponent<CascadingValue<THost>>(0);
-            builder.AddComponentParameter(1, "Value", host);
-            builder.AddComponentParameter(2, "IsFixed", true);
-            builder.AddComponentParameter(3, "ChildContent", childContent);
-            builder.CloseComponent();
-            builder.CloseRegion();
-        }
-
         /// <summary>A transparent layer under an open popup: a click beside the popup closes it.</summary>
         internal static void RenderBackdrop(RenderTreeBuilder builder, int sequence, object receiver, Action close)
         {
@@ -143,7 +129,6 @@ namespace Syncfusion.Blazor.DropDowns
         [Parameter] public string Width { get; set; }
         [Parameter] public EventCallback<ChangeEventArgs> OnChange { get; set; }
         [Parameter] public RenderFragment ChildContent { get; set; }
-        [Parameter(CaptureUnmatchedValues = true)] public Dictionary<string, object> HtmlAttributes { get; set; }
 
         internal DropDownListEvents<TValue, TItem> Events { get; set; }
         private RenderFragment<TItem> itemTemplate;
@@ -167,11 +152,10 @@ namespace Syncfusion.Blazor.DropDowns
             List<TItem> items = DataSource?.ToList() ?? new List<TItem>();
             int selected = fields.IndexOf(items, Value);
             builder.OpenElement(0, "div");
-            builder.AddMultipleAttributes(1, HtmlAttributes);
             builder.AddAttribute(2, "class", StandIn.Css("e-ddl e-input-group", CssClass, Enabled ? null : "e-disabled"));
             builder.AddAttribute(3, StandIn.Scope);
             builder.AddAttribute(4, "style", string.IsNullOrEmpty(Width) ? null : "width:" + Width);
-            ListFields<TValue, TItem>.RenderChildren(builder, 5, this, ChildContent);
+            StandIn.Cascade(builder, 5, this, ChildContent);
             builder.OpenElement(6, "button");
             builder.AddAttribute(7, "type", "button");
             builder.AddAttribute(8, "class", "e-ddl-toggle");
@@ -268,8 +252,7 @@ namespace Syncfusion.Blazor.DropDowns
                 }
             }
             TValue value = clear ? default : fields.BoundValueOf(item);
-            TValue previous = Value;
-            if (Equals(value, previous))
+            if (Equals(value, Value))
             {
                 return;
             }
@@ -277,7 +260,7 @@ namespace Syncfusion.Blazor.DropDowns
             await ValueChanged.InvokeAsync(value);
             if (Events != null)
             {
-                await Events.ValueChange.InvokeAsync(new ChangeEventArgs<TValue, TItem> { Value = value, PreviousValue = previous, ItemData = item });
+                await Events.ValueChange.InvokeAsync(new ChangeEventArgs<TValue, TItem> { Value = value });
             }
             await OnChange.InvokeAsync(new ChangeEventArgs { Value = value });
         }
@@ -294,7 +277,6 @@ namespace Syncfusion.Blazor.DropDowns
         [Parameter] public Expression<Func<TValue>> ValueExpression { get; set; }
         [Parameter] public IEnumerable<TItem> DataSource { get; set; }
         [Parameter] public RenderFragment ChildContent { get; set; }
-        [Parameter(CaptureUnmatchedValues = true)] public Dictionary<string, object> HtmlAttributes { get; set; }
 
         private IComboEvents events;
 
@@ -313,10 +295,9 @@ namespace Syncfusion.Blazor.DropDowns
             List<TItem> items = DataSource?.ToList() ?? new List<TItem>();
             int selected = fields.IndexOf(items, Value);
             builder.OpenElement(0, "span");
-            builder.AddMultipleAttributes(1, HtmlAttributes);
             builder.AddAttribute(2, "class", "e-combobox e-input-group");
             builder.AddAttribute(3, StandIn.Scope);
-            ListFields<TValue, TItem>.RenderChildren(builder, 4, this, ChildContent);
+            StandIn.Cascade(builder, 4, this, ChildContent);
             builder.OpenElement(5, "input");
             builder.AddAttribute(6, "class", "e-input");
             builder.AddAttribute(7, "list", listId);
@@ -344,8 +325,7 @@ namespace Syncfusion.Blazor.DropDowns
                 return;
             }
             TValue value = index >= 0 ? fields.BoundValueOf(items[index]) : string.IsNullOrEmpty(text) ? default : StandIn.To<TValue>(text);
-            TValue previous = Value;
-            if (Equals(value, previous))
+            if (Equals(value, Value))
             {
                 return;
             }
@@ -353,7 +333,7 @@ namespace Syncfusion.Blazor.DropDowns
             await ValueChanged.InvokeAsync(value);
             if (events != null)
             {
-                await events.ChangedAsync(value, previous, item, text);
+                await events.ChangedAsync(value);
             }
         }
     }
@@ -371,7 +351,6 @@ namespace Syncfusion.Blazor.DropDowns
         [Parameter] public bool Enabled { get; set; } = true;
         [Parameter] public string CssClass { get; set; }
         [Parameter] public RenderFragment ChildContent { get; set; }
-        [Parameter(CaptureUnmatchedValues = true)] public Dictionary<string, object> HtmlAttributes { get; set; }
 
         void IFieldsHost.SetFields(string text, string value, string groupBy)
         {
@@ -388,10 +367,9 @@ namespace Syncfusion.Blazor.DropDowns
             List<TItem> items = DataSource?.ToList() ?? new List<TItem>();
             List<object> picked = Picked;
             builder.OpenElement(0, "div");
-            builder.AddMultipleAttributes(1, HtmlAttributes);
             builder.AddAttribute(2, "class", StandIn.Css("e-multiselect e-input-group", CssClass, Enabled ? null : "e-disabled"));
             builder.AddAttribute(3, StandIn.Scope);
-            ListFields<TValue, TItem>.RenderChildren(builder, 4, this, ChildContent);
+            StandIn.Cascade(builder, 4, this, ChildContent);
             builder.OpenElement(5, "button");
             builder.AddAttribute(6, "type", "button");
             builder.AddAttribute(7, "class", "e-ddl-toggle");
@@ -550,7 +528,7 @@ namespace Syncfusion.Blazor.DropDowns
             return !args.Cancel;
         }
 
-        Task IComboEvents.ChangedAsync(object value, object previous, object item, string text) =>
-            ValueChange.InvokeAsync(new ChangeEventArgs<TValue, TItem> { Value = StandIn.To<TValue>(value), PreviousValue = StandIn.To<TValue>(previous), ItemData = Item(item, text) });
+        Task IComboEvents.ChangedAsync(object value) =>
+            ValueChange.InvokeAsync(new ChangeEventArgs<TValue, TItem> { Value = StandIn.To<TValue>(value) });
     }
 }

@@ -45,8 +45,6 @@ namespace Syncfusion.Blazor.Inputs
         {
             object onInput = StandIn.Take(HtmlAttributes, "oninput", out Dictionary<string, object> rest);
             object onChange = StandIn.Take(rest, "onchange", out rest);
-            object extraClass = null;
-            rest?.Remove("class", out extraClass);
             if (floatLabel)
             {
                 // A floating label: the placeholder stays visible above the input as its label.
@@ -62,7 +60,7 @@ namespace Syncfusion.Blazor.Inputs
             }
             builder.OpenElement(8, Multiline ? "textarea" : "input");
             builder.AddMultipleAttributes(9, rest);
-            builder.AddAttribute(10, "class", StandIn.Css("e-input e-textbox", CssClass, extraClass as string, Enabled ? null : "e-disabled"));
+            builder.AddAttribute(10, "class", StandIn.Css("e-input e-textbox", CssClass, Enabled ? null : "e-disabled"));
             builder.AddAttribute(11, StandIn.Scope);
             builder.AddAttribute(12, "id", ID);
             builder.AddAttribute(13, "placeholder", Placeholder);
@@ -119,7 +117,6 @@ namespace Syncfusion.Blazor.Inputs
         [Parameter] public bool ShowSpinButton { get; set; } = true;
         [Parameter] public bool ShowClearButton { get; set; }
         [Parameter] public RenderFragment ChildContent { get; set; }
-        [Parameter(CaptureUnmatchedValues = true)] public Dictionary<string, object> HtmlAttributes { get; set; }
 
         internal NumericTextBoxEvents<TValue> Events { get; set; }
 
@@ -140,14 +137,9 @@ namespace Syncfusion.Blazor.Inputs
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
             builder.OpenElement(0, "span");
-            builder.AddMultipleAttributes(1, HtmlAttributes);
             builder.AddAttribute(2, "class", StandIn.Css("e-input-group e-numeric", CssClass, Enabled ? null : "e-disabled"));
             builder.AddAttribute(3, StandIn.Scope);
-            builder.OpenComponent<CascadingValue<SfNumericTextBox<TValue>>>(4);
-            builder.AddComponentParameter(5, "Value", this);
-            builder.AddComponentParameter(6, "IsFixed", true);
-            builder.AddComponentParameter(7, "ChildContent", ChildContent);
-            builder.CloseComponent();
+            StandIn.Cascade(builder, 4, this, ChildContent);
             builder.OpenElement(8, "input");
             builder.SetKey(version);
             builder.AddAttribute(9, "type", "number");
@@ -257,13 +249,11 @@ namespace Syncfusion.Blazor.Inputs
         [Parameter] public EventCallback<string> ValueChanged { get; set; }
         [Parameter] public Expression<Func<string>> ValueExpression { get; set; }
         [Parameter] public bool NoColor { get; set; }
-        [Parameter(CaptureUnmatchedValues = true)] public Dictionary<string, object> HtmlAttributes { get; set; }
 
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
             string shown = Value != null && Value.StartsWith('#') && Value.Length >= 7 ? Value.Substring(0, 7) : "#000000";
             builder.OpenElement(0, "span");
-            builder.AddMultipleAttributes(1, HtmlAttributes);
             builder.AddAttribute(2, "class", "e-colorpicker-wrapper");
             builder.AddAttribute(3, StandIn.Scope);
             builder.OpenElement(4, "input");

@@ -52,7 +52,6 @@ namespace Syncfusion.Blazor.Navigations
         [Parameter] public ExpandMode ExpandMode { get; set; }
         [Parameter] public string Width { get; set; }
         [Parameter] public RenderFragment ChildContent { get; set; }
-        [Parameter(CaptureUnmatchedValues = true)] public Dictionary<string, object> HtmlAttributes { get; set; }
 
         internal List<AccordionItem> Items { get; } = new List<AccordionItem>();
         internal AccordionEvents Events { get; set; }
@@ -60,15 +59,10 @@ namespace Syncfusion.Blazor.Navigations
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
             builder.OpenElement(0, "div");
-            builder.AddMultipleAttributes(1, HtmlAttributes);
             builder.AddAttribute(2, "class", "e-accordion");
             builder.AddAttribute(3, StandIn.Scope);
             builder.AddAttribute(4, "style", string.IsNullOrEmpty(Width) ? null : "width:" + Width);
-            builder.OpenComponent<CascadingValue<SfAccordion>>(5);
-            builder.AddComponentParameter(6, "Value", this);
-            builder.AddComponentParameter(7, "IsFixed", true);
-            builder.AddComponentParameter(8, "ChildContent", ChildContent);
-            builder.CloseComponent();
+            StandIn.Cascade(builder, 5, this, ChildContent);
             builder.CloseElement();
         }
 
@@ -124,7 +118,6 @@ namespace Syncfusion.Blazor.Navigations
         [Parameter] public bool Visible { get; set; } = true;
         [Parameter] public bool Disabled { get; set; }
         [Parameter] public RenderFragment ContentTemplate { get; set; }
-        [Parameter(CaptureUnmatchedValues = true)] public Dictionary<string, object> HtmlAttributes { get; set; }
 
         internal bool IsExpanded { get; private set; }
 
@@ -152,7 +145,6 @@ namespace Syncfusion.Blazor.Navigations
                 return;
             }
             builder.OpenElement(0, "div");
-            builder.AddMultipleAttributes(1, HtmlAttributes);
             builder.AddAttribute(2, "class", StandIn.Css("e-acrdn-item", IsExpanded ? "e-select e-expand-state" : null, Disabled ? "e-disabled" : null));
             builder.AddAttribute(3, StandIn.Scope);
             builder.AddAttribute(4, "id", Id);
@@ -234,7 +226,6 @@ namespace Syncfusion.Blazor.Navigations
         [Parameter] public int SelectedItem { get; set; }
         [Parameter] public EventCallback<int> SelectedItemChanged { get; set; }
         [Parameter] public RenderFragment ChildContent { get; set; }
-        [Parameter(CaptureUnmatchedValues = true)] public Dictionary<string, object> HtmlAttributes { get; set; }
 
         internal List<TabItem> Items { get; } = new List<TabItem>();
         internal TabEvents Events { get; set; }
@@ -280,15 +271,10 @@ namespace Syncfusion.Blazor.Navigations
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
             builder.OpenElement(0, "div");
-            builder.AddMultipleAttributes(1, HtmlAttributes);
             builder.AddAttribute(2, "class", "e-tab");
             builder.AddAttribute(3, StandIn.Scope);
             builder.AddAttribute(4, "style", "display:flex;flex-wrap:wrap");
-            builder.OpenComponent<CascadingValue<SfTab>>(5);
-            builder.AddComponentParameter(6, "Value", this);
-            builder.AddComponentParameter(7, "IsFixed", true);
-            builder.AddComponentParameter(8, "ChildContent", ChildContent);
-            builder.CloseComponent();
+            StandIn.Cascade(builder, 5, this, ChildContent);
             builder.CloseElement();
         }
     }
@@ -309,7 +295,6 @@ namespace Syncfusion.Blazor.Navigations
         [Parameter] public int TabIndex { get; set; }
         [Parameter] public RenderFragment ChildContent { get; set; }
         [Parameter] public RenderFragment ContentTemplate { get; set; }
-        [Parameter(CaptureUnmatchedValues = true)] public Dictionary<string, object> HtmlAttributes { get; set; }
 
         protected override void OnInitialized() => Tab?.Items.Add(this);
 
@@ -317,7 +302,6 @@ namespace Syncfusion.Blazor.Navigations
         {
             bool selected = Tab != null && Tab.Items.IndexOf(this) == Tab.Selected;
             builder.OpenElement(0, "div");
-            builder.AddMultipleAttributes(1, HtmlAttributes);
             builder.AddAttribute(2, "class", selected ? "e-toolbar-item e-active" : "e-toolbar-item");
             builder.AddAttribute(3, StandIn.Scope);
             builder.AddAttribute(4, "id", ID);
@@ -396,7 +380,6 @@ namespace Syncfusion.Blazor.Navigations
         [Parameter] public string Target { get; set; }
         [Parameter] public List<TValue> Items { get; set; }
         [Parameter] public RenderFragment ChildContent { get; set; }
-        [Parameter(CaptureUnmatchedValues = true)] public Dictionary<string, object> HtmlAttributes { get; set; }
 
         internal MenuEvents<TValue> Events { get; set; }
 
@@ -459,11 +442,7 @@ namespace Syncfusion.Blazor.Navigations
 
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
-            builder.OpenComponent<CascadingValue<SfContextMenu<TValue>>>(0);
-            builder.AddComponentParameter(1, "Value", this);
-            builder.AddComponentParameter(2, "IsFixed", true);
-            builder.AddComponentParameter(3, "ChildContent", ChildContent);
-            builder.CloseComponent();
+            StandIn.Cascade(builder, 0, this, ChildContent);
             if (!open)
             {
                 return;
@@ -476,7 +455,6 @@ namespace Syncfusion.Blazor.Navigations
             builder.AddEventPreventDefaultAttribute(9, "oncontextmenu", true);
             builder.CloseElement();
             builder.OpenElement(10, "ul");
-            builder.AddMultipleAttributes(11, HtmlAttributes);
             builder.AddAttribute(12, "class", "e-contextmenu e-menu-parent");
             builder.AddAttribute(13, StandIn.Scope);
             builder.AddAttribute(14, "role", "menu");

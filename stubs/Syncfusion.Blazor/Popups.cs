@@ -33,7 +33,6 @@ namespace Syncfusion.Blazor.Popups
         [Parameter] public bool AllowDragging { get; set; }
         [Parameter] public string Header { get; set; }
         [Parameter] public RenderFragment ChildContent { get; set; }
-        [Parameter(CaptureUnmatchedValues = true)] public Dictionary<string, object> HtmlAttributes { get; set; }
 
         internal bool Shown { get; private set; }
         internal DialogEvents Events { get; set; }
@@ -98,7 +97,6 @@ namespace Syncfusion.Blazor.Popups
                 builder.CloseElement();
             }
             builder.OpenElement(9, "div");
-            builder.AddMultipleAttributes(10, HtmlAttributes);
             // Hidden, the box keeps its children (their events stay registered) but is no dialog.
             builder.AddAttribute(11, "class", Shown ? "e-dialog e-popup" : null);
             builder.AddAttribute(12, StandIn.Scope);
@@ -127,11 +125,7 @@ namespace Syncfusion.Blazor.Popups
                 builder.AddContent(29, Header);
                 builder.CloseElement();
             }
-            builder.OpenComponent<CascadingValue<SfDialog>>(30);
-            builder.AddComponentParameter(31, "Value", this);
-            builder.AddComponentParameter(32, "IsFixed", true);
-            builder.AddComponentParameter(33, "ChildContent", ChildContent);
-            builder.CloseComponent();
+            StandIn.Cascade(builder, 30, this, ChildContent);
             builder.CloseElement();
             builder.CloseElement();
         }
@@ -196,12 +190,10 @@ namespace Syncfusion.Blazor.Popups
         [Parameter] public string Content { get; set; }
         [Parameter] public EventCallback<MouseEventArgs> OnClick { get; set; }
         [Parameter] public RenderFragment ChildContent { get; set; }
-        [Parameter(CaptureUnmatchedValues = true)] public Dictionary<string, object> HtmlAttributes { get; set; }
 
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
             builder.OpenElement(0, "button");
-            builder.AddMultipleAttributes(1, HtmlAttributes);
             builder.AddAttribute(2, "type", "button");
             builder.AddAttribute(3, "class", IsPrimary ? "e-btn e-primary" : "e-btn e-flat");
             builder.AddAttribute(4, StandIn.Scope);
@@ -242,12 +234,10 @@ namespace Syncfusion.Blazor.Popups
     {
         [Parameter] public string Content { get; set; }
         [Parameter] public RenderFragment ChildContent { get; set; }
-        [Parameter(CaptureUnmatchedValues = true)] public Dictionary<string, object> HtmlAttributes { get; set; }
 
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
             builder.OpenElement(0, "span");
-            builder.AddMultipleAttributes(1, HtmlAttributes);
             builder.AddAttribute(2, "class", "e-tooltip");
             builder.AddAttribute(3, StandIn.Scope);
             builder.AddAttribute(4, "title", Content);

@@ -81,11 +81,7 @@ namespace Syncfusion.Blazor.SplitButtons
             builder.AddAttribute(25, "class", "e-dropdown-popup e-popup");
             builder.AddAttribute(26, StandIn.Scope);
             builder.AddAttribute(27, "style", open ? "position:absolute;top:100%;right:0;z-index:1041" : "display:none");
-            builder.OpenComponent<CascadingValue<SfSplitButton>>(28);
-            builder.AddComponentParameter(29, "Value", this);
-            builder.AddComponentParameter(30, "IsFixed", true);
-            builder.AddComponentParameter(31, "ChildContent", ChildContent);
-            builder.CloseComponent();
+            StandIn.Cascade(builder, 28, this, ChildContent);
             builder.CloseElement();
             builder.CloseElement();
         }
@@ -138,7 +134,6 @@ namespace Syncfusion.Blazor.SplitButtons
     {
         [Parameter] public SelectionMode Mode { get; set; }
         [Parameter] public RenderFragment ChildContent { get; set; }
-        [Parameter(CaptureUnmatchedValues = true)] public Dictionary<string, object> HtmlAttributes { get; set; }
 
         internal List<ButtonGroupButton> Buttons { get; } = new List<ButtonGroupButton>();
 
@@ -155,15 +150,10 @@ namespace Syncfusion.Blazor.SplitButtons
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
             builder.OpenElement(0, "div");
-            builder.AddMultipleAttributes(1, HtmlAttributes);
             builder.AddAttribute(2, "class", "e-btn-group");
             builder.AddAttribute(3, StandIn.Scope);
             builder.AddAttribute(4, "role", "group");
-            builder.OpenComponent<CascadingValue<SfButtonGroup>>(5);
-            builder.AddComponentParameter(6, "Value", this);
-            builder.AddComponentParameter(7, "IsFixed", true);
-            builder.AddComponentParameter(8, "ChildContent", ChildContent);
-            builder.CloseComponent();
+            StandIn.Cascade(builder, 5, this, ChildContent);
             builder.CloseElement();
         }
     }
@@ -176,14 +166,12 @@ namespace Syncfusion.Blazor.SplitButtons
         [Parameter] public bool Selected { get; set; }
         [Parameter] public EventCallback<bool> SelectedChanged { get; set; }
         [Parameter] public RenderFragment ChildContent { get; set; }
-        [Parameter(CaptureUnmatchedValues = true)] public Dictionary<string, object> HtmlAttributes { get; set; }
 
         protected override void OnInitialized() => Group?.Buttons.Add(this);
 
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
             builder.OpenElement(0, "button");
-            builder.AddMultipleAttributes(1, HtmlAttributes);
             builder.AddAttribute(2, "type", "button");
             builder.AddAttribute(3, "class", Selected ? "e-btn e-active" : "e-btn");
             builder.AddAttribute(4, StandIn.Scope);

@@ -2,7 +2,9 @@
 using System.Collections;
 using System.Reflection;
 using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Rendering;
 
+#pragma warning disable ASP0006 // regions take the caller's sequence number
 namespace Syncfusion.Blazor
 {
     public enum AnimationEffect { None }
@@ -81,24 +83,20 @@ namespace Syncfusion.Blazor
             return null;
         }
 
-        /// <summary>Invokes a captured event handler (EventCallback, EventCallback&lt;T&gt; or delegate) with its event args.</summary>
-        internal static Task Fire(object handler, object args)
+        /// <summary>Invokes a captured @oninput/@onchange handler (Razor passes it as an EventCallback&lt;ChangeEventArgs&gt;).</summary>
+        internal static Task Fire(object handler, ChangeEventArgs args) =>
+            handler is EventCallback<ChangeEventArgs> callback ? callback.InvokeAsync(args) : Task.CompletedTask;
+
+        /// <summary>Renders a component's child content inside a fixed cascading value of the component, so its children find it.</summary>
+        internal static void Cascade<T>(RenderTreeBuilder builder, int sequence, T value, RenderFragment childContent)
         {
-            switch (handler)
-            {
-                case null:
-                    return Task.CompletedTask;
-                case EventCallback callback:
-                    return callback.InvokeAsync(args);
-                case EventCallback<ChangeEventArgs> typed:
-                    return typed.InvokeAsync(args as ChangeEventArgs);
-                case MulticastDelegate d:
-                    return new EventCallback(null, d).InvokeAsync(args);
-                default:
-                    // Any other EventCallback<T>: it is a struct with an InvokeAsync(T) method.
-                    MethodInfo invoke = handler.GetType().GetMethod("InvokeAsync", new[] { args.GetType() });
-                    return invoke?.Invoke(handler, new[] { args }) as Task ?? Task.CompletedTask;
-            }
+            builder.OpenRegion(sequence);
+            builder.OpenComponent<CascadingValue<T>>(0);
+            builder.AddComponentParameter(1, "Value", value);
+            builder.AddComponentParameter(2, "IsFixed", true);
+            builder.AddComponentParameter(3, "ChildContent", childContent);
+            builder.CloseComponent();
+            builder.CloseRegion();
         }
 
         /// <summary>Joins CSS classes, leaving out empty ones.</summary>
