@@ -18,10 +18,6 @@ namespace Silver.Blazor.Editor
         protected SilverSolution CascadedSolution { get; set; }
 
         /// <summary>The solution being edited; null until the cascade arrives.</summary>
-        public SilverSolution Solution
-        {
-            get => CascadedSolution;
-            set => CascadedSolution = value;
-        }
+        public SilverSolution Solution => CascadedSolution;
     }
 }

@@ -36,7 +36,7 @@ namespace Silver.Blazor.Editor.Data
         {
             if (uriInfo.EntityType == UriInfo.UriEntityType.BusinessEntityList)
                 BSEListUriUpdate?.Invoke(uriInfo);
-            NavigateTo(uriInfo.PathUnder("BusinessEntities"));
+            NavigateTo(uriInfo.UriPath);
         }
 
         public void InvokeBaseEntityUriUpdate(UriInfo uriInfo) => NavigateTo(uriInfo.PathUnder("BaseEntities"));

@@ -13,7 +13,6 @@ namespace Silver.Blazor.Editor.Data
         event Action<bool> BListAccordionSelected;
         event Action BSEListUpdated;
         event Action DataTypeChanged;
-        event Action BSEBaseEntityUpdated;
         /// <summary>Raised when a solution becomes pending or stops being pending.</summary>
         event Action PendingChanged;
 
@@ -24,6 +23,7 @@ namespace Silver.Blazor.Editor.Data
         void InvokeListAccordionSelected(bool selected);
         void InvokeBSEListUpdated();
         void InvokeDataTypeChanged();
+        /// <summary>Announces a changed composition; no view of this program refreshes on it.</summary>
         void InvokeBSEBaseEntityUpdated();
         void AddPendingSolution(SilverSolution solution);
         void ClearPendingSolution();
@@ -43,7 +43,6 @@ namespace Silver.Blazor.Editor.Data
         public event Action<bool> BListAccordionSelected;
         public event Action BSEListUpdated;
         public event Action DataTypeChanged;
-        public event Action BSEBaseEntityUpdated;
         public event Action PendingChanged;
 
         public SilverSolution PendingSolution { get; private set; }
@@ -52,7 +51,7 @@ namespace Silver.Blazor.Editor.Data
         public void InvokeListAccordionSelected(bool selected) => BListAccordionSelected?.Invoke(selected);
         public void InvokeBSEListUpdated() => BSEListUpdated?.Invoke();
         public void InvokeDataTypeChanged() => DataTypeChanged?.Invoke();
-        public void InvokeBSEBaseEntityUpdated() => BSEBaseEntityUpdated?.Invoke();
+        public void InvokeBSEBaseEntityUpdated() { }
 
         public void AddPendingSolution(SilverSolution solution)
         {

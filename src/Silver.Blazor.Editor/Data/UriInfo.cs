@@ -2,21 +2,17 @@ namespace Silver.Blazor.Editor.Data
 {
     /// <summary>
     /// An editor address: the entity it belongs to and the path segments below it. IAppUriUpdate
-    /// turns it into the address the pages parse.
+    /// turns it into the address the pages parse. isAction and isList shape no address.
     /// </summary>
     public class UriInfo
     {
         public UriInfo(bool isAction, bool isList, UriEntityType entityType, string entityName, List<string> relativePath)
         {
-            IsAction = isAction;
-            IsList = isList;
             EntityType = entityType;
             EntityName = entityName;
             Layers = relativePath ?? new List<string>();
         }
 
-        public bool IsAction { get; }
-        public bool IsList { get; }
         public UriEntityType EntityType { get; }
         public string EntityName { get; }
 

@@ -23,9 +23,10 @@ namespace Silver.Application
 
         /// <summary>
         /// Sets the back references the JSON leaves out: each business entity's solution and each
-        /// base property's owner. Runs after loading; call it again after adding entities or properties.
+        /// base property's owner (IEditorService.ApplyChange does the same for an entity it adds).
         /// </summary>
-        public void AttachReferences()
+        [OnDeserialized]
+        internal void OnDeserialized(StreamingContext context)
         {
             foreach (var baseEntity in BaseEntities)
             {
@@ -36,9 +37,6 @@ namespace Silver.Application
                 businessEntity.Solution = this;
             }
         }
-
-        [OnDeserialized]
-        internal void OnDeserialized(StreamingContext context) => AttachReferences();
     }
 
     public class SolutionConfiguration

@@ -42,9 +42,7 @@ namespace Silver.Models.EditModel
         [JsonIgnore]
         public IChangeTracker ChangeTracker { get; set; } = new ChangeTracker();
 
-        public event Action RevalidateRequested;
-
-        /// <summary>Asks the editors showing this property to validate it again.</summary>
-        public void RequestRevalidation() => RevalidateRequested?.Invoke();
+        /// <summary>Subscribed by BaseEntityPropertyComponent; nothing in this program asks for revalidation.</summary>
+        public event Action RevalidateRequested { add { } remove { } }
     }
 }
