@@ -21,7 +21,6 @@ namespace Silver.Blazor.Editor.Tests
         {
             solution = Services.GetRequiredService<ISolutionService>().Solution;
             var customers = solution.BusinessEntities.Single(b => b.Name == "Customers");
-            RenderTree.Add<CascadingValue<SilverSolution>>(p => p.Add(c => c.Name, "Solution").Add(c => c.Value, solution));
             RenderTree.Add<CascadingValue<BusinessEntityEditModel>>(p => p.Add(c => c.Name, "BusinessEntity").Add(c => c.Value, customers));
         }
 

@@ -18,7 +18,6 @@ namespace Silver.Blazor.Editor.Tests
         public SecurityTests()
         {
             solution = Services.GetRequiredService<ISolutionService>().Solution;
-            RenderTree.Add<CascadingValue<SilverSolution>>(p => p.Add(c => c.Name, "Solution").Add(c => c.Value, solution));
         }
 
         private BusinessEntityEditModel Entity(string name) => solution.BusinessEntities.Single(b => b.Name == name);
