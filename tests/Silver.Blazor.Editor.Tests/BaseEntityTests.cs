@@ -222,10 +222,17 @@ namespace Silver.Blazor.Editor.Tests
             Assert.Equal((40, 0), (code.Input.MaxLength, code.Input.MaxFileSize));
 
             On(app, () => Navigation.NavigateTo(CustomerPage + "/Properties/Extra/Attributes"));
+            editor = app.FindComponent<BaseEntityPropertyComponent>();
             On(app, () => editor.Find("button.btn-sm").Click());
             On(app, () => editor.Find("input.e-textbox").Change("Code"));
             On(app, () => editor.Find("input.e-textbox").FocusOut());
             Assert.Contains("Name Exists!", editor.Markup);
+
+            // The next property opens locked, without the last one's message.
+            On(app, () => Navigation.NavigateTo(CustomerPage + "/Properties/Code/Attributes"));
+            editor = app.FindComponent<BaseEntityPropertyComponent>();
+            Assert.DoesNotContain("Name Exists!", editor.Markup);
+            Assert.Empty(editor.FindAll("i.fa-lock-open"));
         }
 
         [Fact]

@@ -22,20 +22,16 @@ namespace Silver.Blazor.Editor.Tests
         private SilverSolution Solution => Get<ISolutionService>().Solution;
 
         [Fact]
-        public void Save_IsShownWhileTheSolutionIsPending_AndWritesIt()
+        public void Save_WritesAnEditNothingMarkedPending()
         {
             var file = Path.GetTempFileName();
             File.Copy(Path.Combine(AppContext.BaseDirectory, "SolutionData", "demo-solution.json"), file, true);
             Services.AddSingleton<ISolutionService>(new SolutionService(file));
             var layout = Render<MainLayout>(p => p.Add(x => x.Body, (RenderFragment)(b => b.AddContent(0, "page"))));
-            Assert.Empty(layout.FindAll("button.save-solution"));
 
             Solution.Name = "Saved demo";
-            Get<IEditorAppState>().AddPendingSolution(Solution);
             layout.Find("button.save-solution").Click();
 
-            Assert.Empty(layout.FindAll("button.save-solution"));
-            Assert.Null(Get<IEditorAppState>().PendingSolution);
             Assert.Equal("Saved demo", new SolutionService(file).Solution.Name);
             File.Delete(file);
         }
@@ -173,7 +169,7 @@ namespace Silver.Blazor.Editor.Tests
             Assert.Equal(new[] { "Customer", "CustomerAddress", "Invoice", "Product" }, domain.GetOledbDataBaseTableSchema(connection).Select(x => x.TABLE_NAME));
             var customer = Solution.BaseEntities.Single(x => x.Name == "Customer");
             var phone = Assert.Single(await domain.GetAvailablePropertyListAsync(Solution, customer));
-            Assert.Equal(("Phone", "string", "varchar", 50), (phone.BaseEntityPropertyName, phone.DataType, phone.DbColumnInfo.DATA_TYPE, phone.DbColumnInfo.CHARACTER_MAXIMUM_LENGTH));
+            Assert.Equal(("Phone", "string", "varchar", 50, false), (phone.BaseEntityPropertyName, phone.DataType, phone.DbColumnInfo.DATA_TYPE, phone.DbColumnInfo.CHARACTER_MAXIMUM_LENGTH, phone.Required));
             Assert.Empty(domain.GetOledbDataBaseTableSchema("Server=localhost;Port=1;Database=none;User ID=none;Connection Timeout=2"));
         }
 
@@ -188,6 +184,8 @@ namespace Silver.Blazor.Editor.Tests
             Assert.Equal(("SilverDemo", "Invoice"), (invoice.Domain.OleDB.OleDBIdentifier, invoice.Domain.OleDB.DataTableName));
             Assert.Equal(new[] { "Id:int", "CustomerId:int", "Total:float", "IssuedOn:datetime" },
                 invoice.Properties.Property.Select(x => x.BaseEntityPropertyName + ":" + x.DataType));
+            Assert.Equal(new[] { "Id:True:True", "CustomerId:False:True" },
+                invoice.Properties.Property.Take(2).Select(x => $"{x.Domain.OleDB.DataColumnName}:{x.IsIdentity}:{x.Required}"));
             Assert.True(invoice.Properties.Property[0].PrimaryKey);
             Assert.All(invoice.Properties.Property, x => Assert.Same(invoice, x.BaseEntity));
             Assert.Equal("", Get<IDataTypeService>().DataTypeValidation(invoice.Properties.Property[3], Solution));

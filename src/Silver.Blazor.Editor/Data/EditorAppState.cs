@@ -13,8 +13,6 @@ namespace Silver.Blazor.Editor.Data
         event Action<bool> BListAccordionSelected;
         event Action BSEListUpdated;
         event Action DataTypeChanged;
-        /// <summary>Raised when a solution becomes pending or stops being pending.</summary>
-        event Action PendingChanged;
 
         /// <summary>The solution with unsaved changes, or null.</summary>
         SilverSolution PendingSolution { get; }
@@ -43,7 +41,6 @@ namespace Silver.Blazor.Editor.Data
         public event Action<bool> BListAccordionSelected;
         public event Action BSEListUpdated;
         public event Action DataTypeChanged;
-        public event Action PendingChanged;
 
         public SilverSolution PendingSolution { get; private set; }
 
@@ -55,15 +52,12 @@ namespace Silver.Blazor.Editor.Data
 
         public void AddPendingSolution(SilverSolution solution)
         {
-            if (PendingSolution == solution) return;
             PendingSolution = solution;
-            PendingChanged?.Invoke();
         }
 
         public void ClearPendingSolution()
         {
             PendingSolution = null;
-            PendingChanged?.Invoke();
         }
 
         public void InvokeSuccessNotification(string message) => toastService.ShowSuccess(message);

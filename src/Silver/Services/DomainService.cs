@@ -20,7 +20,7 @@ namespace Silver.Blazor.Editor.Services
         /// <summary>A table's columns, in their order in the table.</summary>
         List<DbColumnInfo> GetColumns(string connectionString, string tableName);
 
-        /// <summary>A new property for a column, named and typed after it.</summary>
+        /// <summary>A new property for a column, named, typed and mapped after it.</summary>
         Property CreateProperty(DbColumnInfo column);
     }
 
@@ -54,7 +54,7 @@ namespace Silver.Blazor.Editor.Services
             using var connection = new MySqlConnection(connectionString);
             connection.Open();
             using var command = new MySqlCommand(
-                "SELECT COLUMN_NAME, DATA_TYPE, CHARACTER_MAXIMUM_LENGTH, COLUMN_KEY FROM INFORMATION_SCHEMA.COLUMNS " +
+                "SELECT COLUMN_NAME, DATA_TYPE, CHARACTER_MAXIMUM_LENGTH, COLUMN_KEY, IS_NULLABLE, EXTRA FROM INFORMATION_SCHEMA.COLUMNS " +
                 "WHERE TABLE_SCHEMA = DATABASE() AND TABLE_NAME = @table ORDER BY ORDINAL_POSITION",
                 connection);
             command.Parameters.AddWithValue("@table", tableName);
@@ -73,7 +73,9 @@ namespace Silver.Blazor.Editor.Services
                     COLUMN_NAME = reader.GetString(0),
                     DATA_TYPE = reader.GetString(1),
                     CHARACTER_MAXIMUM_LENGTH = length,
-                    IsKey = reader.GetString(3) == "PRI"
+                    IsKey = reader.GetString(3) == "PRI",
+                    IsNullable = reader.GetString(4) == "YES",
+                    IsIdentity = reader.GetString(5).Contains("auto_increment")
                 });
             }
             return columns;
@@ -113,8 +115,11 @@ namespace Silver.Blazor.Editor.Services
                 BaseEntityPropertyName = column.COLUMN_NAME,
                 DataType = dataType,
                 PrimaryKey = column.IsKey,
+                IsIdentity = column.IsIdentity,
+                Required = !column.IsNullable,
                 TreatAsBoolean = column.DATA_TYPE == "tinyint",
                 Label = new Label { LabelText = column.COLUMN_NAME },
+                Domain = new Domain { OleDB = new OleDB { DataColumnName = column.COLUMN_NAME } },
                 DbColumnInfo = column
             };
         }

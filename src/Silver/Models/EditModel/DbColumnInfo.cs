@@ -7,6 +7,8 @@ namespace Silver.Models.EditModel
         public string DATA_TYPE { get; set; }
         public int? CHARACTER_MAXIMUM_LENGTH { get; set; }
         public bool IsKey { get; set; }
+        public bool IsNullable { get; set; }
+        public bool IsIdentity { get; set; }
         public bool IsNewColumn { get; set; }
     }
 }
