@@ -504,10 +504,10 @@ namespace Syncfusion.Blazor.DropDowns
         }
     }
 
-    /// <summary>The events of an enclosing SfComboBox (whose item type may differ: the item is then passed as its text).</summary>
+    /// <summary>The events of an enclosing SfComboBox of the same value and item types.</summary>
     public class ComboBoxEvents<TValue, TItem> : ComponentBase, IComboEvents
     {
-        [CascadingParameter] private IComboHost Host { get; set; }
+        [CascadingParameter] private SfComboBox<TValue, TItem> Host { get; set; }
         [Parameter] public EventCallback<ChangeEventArgs<TValue, TItem>> ValueChange { get; set; }
         [Parameter] public EventCallback<SelectEventArgs<TItem>> OnValueSelect { get; set; }
 
@@ -515,15 +515,13 @@ namespace Syncfusion.Blazor.DropDowns
         {
             if (Host != null)
             {
-                Host.Events = this;
+                ((IComboHost)Host).Events = this;
             }
         }
 
-        private static TItem Item(object item, string text) => item is TItem typed ? typed : StandIn.To<TItem>(text);
-
         async Task<bool> IComboEvents.SelectAsync(object item, string text)
         {
-            SelectEventArgs<TItem> args = new SelectEventArgs<TItem> { ItemData = Item(item, text) };
+            SelectEventArgs<TItem> args = new SelectEventArgs<TItem> { ItemData = (TItem)item };
             await OnValueSelect.InvokeAsync(args);
             return !args.Cancel;
         }

@@ -1,8 +1,10 @@
+using System.Reflection;
 using Bunit;
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.DependencyInjection;
 using Silver.Application;
 using Silver.Blazor.Editor.Components.Solution.BaseEntityComp;
+using Silver.Blazor.Editor.Data;
 using Silver.Models.EditModel;
 using Silver.Services;
 using Syncfusion.Blazor.Navigations;
@@ -134,14 +136,19 @@ namespace Silver.Blazor.Editor.Tests
             Assert.Empty(Row(app, "Email").FindComponents<AddPropertyDialog>());
         }
 
-        [Fact]
-        public void J42_DeletesFromTheRowButton_AndRemovesTheReferences_EvenWhenTheLastBusinessEntityLacksIt()
+        /// <summary>S10: a second business entity on Customer, listed last, with Name alone.</summary>
+        private void AddContacts()
         {
-            // S10: a second business entity on Customer, listed last, without Email.
             var contacts = new BusinessEntityEditModel { Name = "Contacts" };
             contacts.BaseEntity.Add(new BusinessBaseEntity { Name = "Customer" });
             contacts.BaseEntity[0].Property.Add(new BusinessProperty { BaseEntityPropertyName = "Name" });
             Solution.BusinessEntities.Add(contacts);
+        }
+
+        [Fact]
+        public void J42_DeletesFromTheRowButton_AndRemovesTheReferences_EvenWhenTheLastBusinessEntityLacksIt()
+        {
+            AddContacts();
             var app = OpenPage(CustomerPage);
 
             Assert.NotNull(Row(app, "Id").Find("button.disabled-button"));
@@ -157,11 +164,13 @@ namespace Silver.Blazor.Editor.Tests
         [Fact]
         public void J42_DeletesFromTheRowMenu_AndTheRowLeavesTheList_ButASystemPropertyHasNoDelete()
         {
+            AddContacts();
             var app = OpenPage(CustomerPage);
             RowMenu(app, "CreatedOn", "Delete");
             Click(app, "button", "Delete anyway!");
 
             Assert.DoesNotContain("CreatedOn", Names("Customer"));
+            Assert.DoesNotContain(Customers.BaseEntity[0].Property, p => p.BaseEntityPropertyName == "CreatedOn");
             Assert.DoesNotContain(app.FindComponents<BaseEntityPropertyListRowComponent>(), r => r.Instance.Property.BaseEntityPropertyName == "CreatedOn");
 
             var menu = Row(app, "Id").FindComponent<SfContextMenu<MenuItem>>();
@@ -236,6 +245,43 @@ namespace Silver.Blazor.Editor.Tests
         }
 
         [Fact]
+        public void J44_AClearedControlTypeCountsAsNone_AndTheEditorKeepsOneDataTypeHandler()
+        {
+            Solution.BaseEntities[0].Properties.Property.Single(p => p.BaseEntityPropertyName == "Name").Input.ControlType = null;
+            Solution.BaseEntities[0].Properties.Property.Single(p => p.BaseEntityPropertyName == "Email").DataStorageType = "FileServer";
+            var app = OpenPage(CustomerPage + "/Properties/Email/Input");
+            var editor = app.FindComponent<BaseEntityPropertyComponent>();
+            var storage = editor.FindAll("label").First(l => l.TextContent == "Data Storage").ParentElement;
+            On(app, () => storage.QuerySelector("button.e-ddl-toggle").Click());
+            Assert.Contains("Name", editor.FindAll("label").First(l => l.TextContent == "Data Storage").ParentElement.QuerySelector("ul").TextContent);
+
+            // Each parameter set must leave the one handler that Dispose removes, not one more.
+            On(app, () => Navigation.NavigateTo(CustomerPage + "/Properties/Email/Attributes"));
+            On(app, () => Navigation.NavigateTo(CustomerPage + "/Properties/Email/Input"));
+            var state = Services.GetRequiredService<IEditorAppState>();
+            var handlers = (Delegate)state.GetType().GetField(nameof(IEditorAppState.DataTypeChanged), BindingFlags.NonPublic | BindingFlags.Instance).GetValue(state);
+            Assert.Single(handlers.GetInvocationList());
+        }
+
+        [Fact]
+        public void J43_RowsOfAPropertyWithoutInputAreDrawn()
+        {
+            Solution.BaseEntities[0].Properties.Property.Single(p => p.BaseEntityPropertyName == "Name").Input = null;
+            var app = OpenPage(CustomerPage);
+            Assert.Equal(4, app.FindComponents<BaseEntityPropertyListRowComponent>().Count);
+        }
+
+        [Fact]
+        public void J43_TheNavigatorLinkShowsOnceItsPairIsComplete()
+        {
+            var customer = Solution.BaseEntities[0];
+            var button = Render<BaseEntityNavigatorButton>(p => p.Add(c => c.BaseEntityEditModel, customer));
+            Assert.NotNull(button.Find("i.fa-ban"));
+            button.Render(p => p.Add(c => c.BaseProperty, customer.Properties.Property[1]));
+            Assert.Equal("/Editor/7/BaseEntities/Customer/Properties/Name", button.Find("a").GetAttribute("href"));
+        }
+
+        [Fact]
         public void J45_CreatesABaseEntityFromAnUnmappedTable_WithItsNameChecks()
         {
             var app = Open("/");
@@ -243,6 +289,7 @@ namespace Silver.Blazor.Editor.Tests
             Assert.Equal(new[] { "Invoice" }, single.FindAll("datalist option").Select(o => o.GetAttribute("value")));
 
             On(app, () => single.Find("span.e-combobox input").Change("Invoice"));
+            Assert.Equal("Invoice", single.Find("#BaseEntityNameTextbox").GetAttribute("value"));
             On(app, () => single.Find("#BaseEntityNameTextbox").Change(""));
             Click(app, "button", "Create Base Entity");
             Assert.Contains("BaseEntityName is Required", single.Markup);
@@ -292,6 +339,21 @@ namespace Silver.Blazor.Editor.Tests
             Assert.EndsWith("/Editor/7/BaseEntities/SalesOrder", Navigation.Uri);
             app.WaitForAssertion(() => Assert.Contains("New BaseEntity added", app.Markup));
             Assert.NotNull(app.FindComponent<AddPropertyDialog>());
+        }
+
+        [Fact]
+        public void J46_AnEntityOfAnotherDomainIsAddedWithAnEmptyDomain_AndItsScriptNamesNoDatabase()
+        {
+            var dialog = Render<Components.Solution.BaseEntityComp.NewBaseEntity.NewBaseEntityComponent>(p => p
+                .Add(c => c.BaseEntityEditModelList, Solution.BaseEntities).Add(c => c.SelectedDomain, "Other").Add(c => c.SelectedDomainIdentifier, "Other"));
+            dialog.Find("button").Click();
+            dialog.FindAll("input")[0].Change("Order");
+            dialog.FindAll("input")[1].Change("Orders");
+            dialog.FindAll("button").First(b => b.TextContent.Trim() == "Apply").Click();
+            Assert.Null(Solution.BaseEntities.Single(x => x.Name == "Order").Domain.OleDB);
+
+            var app = Open("/Editor/7/BaseEntities/Order");
+            Assert.Contains("CREATE TABLE `Order`", app.FindComponent<Components.Solution.BaseEntityComp.SourceComponents.BaseEntitySourceComponent>().Markup);
         }
 
         [Fact]

@@ -51,10 +51,10 @@ namespace Silver.Blazor.Editor.Components.Solution.BaseEntityComp
                     builder.AddComponentParameter(7, "ValueExpression", (Expression<Func<string>>)(() => SelectedTable));
                     builder.AddAttribute(8, "ChildContent", (RenderFragment)(childBuilder =>
                     {
-                        childBuilder.OpenComponent<ComboBoxEvents<string, string>>(9);
-                        // Choosing a table copies the selected item into BaseEntityName, so the
+                        childBuilder.OpenComponent<ComboBoxEvents<string, DbTableInfo>>(9);
+                        // Choosing a table copies the selected item's name into BaseEntityName, so the
                         // name box starts with the table name and the user can then edit it.
-                        childBuilder.AddComponentParameter(10, "OnValueSelect", EventCallback.Factory.Create<SelectEventArgs<string>>(this, (SelectEventArgs<string> x) => BaseEntityName = x.ItemData));
+                        childBuilder.AddComponentParameter(10, "OnValueSelect", EventCallback.Factory.Create<SelectEventArgs<DbTableInfo>>(this, (SelectEventArgs<DbTableInfo> x) => BaseEntityName = x.ItemData.TABLE_NAME));
                         childBuilder.CloseComponent();
                     }));
                     builder.CloseComponent();
@@ -152,12 +152,13 @@ namespace Silver.Blazor.Editor.Components.Solution.BaseEntityComp
 
             }
             /// <summary>
-            /// BaseEntityEditModelList is not refreshed here, so a second click with the same name
-            /// is not seen as a duplicate until parameters are set again.
+            /// BaseEntityEditModelList is refreshed here, so a second click with the same name is
+            /// seen as a duplicate.
             /// </summary>
             void CreateBaseEntity()
             {
                 baseEES.CreateBaseEntity(Solution, Identifier.Identifier, SelectedTable, BaseEntityName, Identifier.ConnectionString);
+                BaseEntityEditModelList = baseEES.GetBaseEntityList(Solution);
                 toastService.ShowSuccess("BaseEntity " + BaseEntityName + " was created!");
             }
         }

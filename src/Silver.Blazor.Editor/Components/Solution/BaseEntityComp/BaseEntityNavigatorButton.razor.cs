@@ -24,8 +24,8 @@ namespace Silver.Blazor.Editor.Components.Solution.BaseEntityComp
             string error;
             protected override void BuildRenderTree(RenderTreeBuilder builder)
             {
-                // Any non-empty error replaces both links. error is never cleared, so once set it
-                // stays after later parameter sets.
+                // Any non-empty error replaces both links. error is cleared on each parameter set,
+                // so a later complete pair shows its link again.
                 if(string.IsNullOrEmpty(error))
                 {
                     // Both link blocks can render if both parameter pairs are given, and they
@@ -79,12 +79,13 @@ namespace Silver.Blazor.Editor.Components.Solution.BaseEntityComp
             /// </summary>
             protected override void OnParametersSet()
             {
+                error = null;
                 if(Solution != null)
                 {
                     // baseUri is rebuilt from the start on each call so that appended segments do
                     // not accumulate.
                     baseUri = "/Editor/" + Solution.Configuration.ID.ToString() + "/";
-                    if(BusinessBaseEntity != null)
+                    if(BusinessBaseEntity != null && BEProperty != null)
                     {
                         baseUri+="BaseEntities/"+BusinessBaseEntity.Name+"/";
                         if(BEProperty != null)
@@ -95,9 +96,8 @@ namespace Silver.Blazor.Editor.Components.Solution.BaseEntityComp
                             return; 
                         }
                     }
-                    // This is reached with an entity segment already appended when
-                    // BusinessBaseEntity is set without BEProperty. A second BaseEntities segment
-                    // is then added.
+                    // This is reached only when the business-entity pair is incomplete, so no
+                    // entity segment has been appended yet.
                     if(BaseEntityEditModel != null)
                     {
                         baseUri+="BaseEntities/"+BaseEntityEditModel.Name+"/";

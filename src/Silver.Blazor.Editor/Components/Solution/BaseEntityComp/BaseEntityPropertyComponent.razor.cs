@@ -66,11 +66,12 @@ namespace Silver.Blazor.Editor.Components.Solution.BaseEntityComp
             {
                 _tracker = Property.ChangeTracker;
                 _tracker.Changed += InvokeStateHasChange;
-                // Unlike the tracker, these two handlers are added on every parameter set where
-                // Property is non-null, with no removal first. Dispose removes each of them only
-                // once.
+                // These two handlers are removed before they are added, so repeated parameter sets
+                // leave one of each for Dispose to remove.
+                appState.DataTypeChanged -= InvokeStateHasChange;
                 appState.DataTypeChanged += InvokeStateHasChange;
 
+                Property.RevalidateRequested -= InvokeStateHasChange;
                 Property.RevalidateRequested += InvokeStateHasChange;
             }
 
@@ -99,7 +100,7 @@ namespace Silver.Blazor.Editor.Components.Solution.BaseEntityComp
         /// </summary>
         private string DisplayOnInputs(string[] controls)
         {
-            var controlType = Property.Input.ControlType == "" ? "TextBox" : Property.Input.ControlType;
+            var controlType = string.IsNullOrEmpty(Property.Input.ControlType) ? "TextBox" : Property.Input.ControlType;
             if (controls != null && controls.Contains(controlType))
             {
                 return "";
@@ -358,7 +359,7 @@ namespace Silver.Blazor.Editor.Components.Solution.BaseEntityComp
         /// </summary>
         private List<Property> GetFileServerStorageSource()
         {
-            var q = BaseEntityModel.Properties.Property.Where(x => x != Property && x.DataType == "string" && (x.Input.ControlType == "" || x.Input.ControlType.ToLower() == "textbox"));
+            var q = BaseEntityModel.Properties.Property.Where(x => x != Property && x.DataType == "string" && (string.IsNullOrEmpty(x.Input.ControlType) || x.Input.ControlType.ToLower() == "textbox"));
 
             if (q != null)
                 return q.ToList();

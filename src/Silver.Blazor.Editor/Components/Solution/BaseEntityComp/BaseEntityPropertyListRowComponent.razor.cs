@@ -88,7 +88,7 @@ public partial class BaseEntityPropertyListRowComponent : SilverSolutionComponen
             __builder.CloseElement();
         }
 
-        if (Property.Input.ControlType == "SilverFileUploader")
+        if (Property.Input?.ControlType == "SilverFileUploader")
         {
             __builder.AddMarkupContent(18, "<span title=\"Property has file uploader ControlType\"><i class=\"fas fa-upload\"></i></span>");
         }
@@ -152,7 +152,7 @@ public partial class BaseEntityPropertyListRowComponent : SilverSolutionComponen
                 __builder.AddMarkupContent(40, "<i class=\"ml-2 fas fa-exclamation-circle text-danger\"></i>");
                 __builder.CloseElement();
             }
-            else if ((Property.DbColumnInfo.DATA_TYPE == "nchar" || Property.DbColumnInfo.DATA_TYPE == "char") && Property.Input.MaxLength > 1)
+            else if ((Property.DbColumnInfo.DATA_TYPE == "nchar" || Property.DbColumnInfo.DATA_TYPE == "char") && Property.Input?.MaxLength > 1)
             {
                 __builder.OpenElement(41, "span");
                 __builder.AddAttribute(42, "title", this.GetTypeCheck(Property));
@@ -300,7 +300,7 @@ public partial class BaseEntityPropertyListRowComponent : SilverSolutionComponen
         bool result;
         if (property.DataType.ToLower() == "string" || property.DataType.ToLower() == "guid")
         {
-            var fileUploaders = BaseEntityModel.Properties.Property.Where(p => p.Input.ControlType == "SilverFileUploader");
+            var fileUploaders = BaseEntityModel.Properties.Property.Where(p => p.Input?.ControlType == "SilverFileUploader");
             foreach (var item in fileUploaders)
             {
                 if (item.DataStorage == property.BaseEntityPropertyName)

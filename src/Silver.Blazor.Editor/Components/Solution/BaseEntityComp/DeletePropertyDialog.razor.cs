@@ -40,6 +40,7 @@ namespace Silver.Blazor.Editor.Components.Solution.BaseEntityComp
         /// </summary>
         protected override async Task OnParametersSetAsync()
         {
+            deletePropertyDisabled = false;
             if (Property.Level == "System")
             { 
                 deletePropertyDisabled = true;
@@ -84,7 +85,7 @@ namespace Silver.Blazor.Editor.Components.Solution.BaseEntityComp
 
         }
 
-        private void ConfirmDelete()
+        private async Task ConfirmDelete()
         {
             // When no business entity carries the property, only the base entity's own list is
             // changed.
@@ -112,10 +113,9 @@ namespace Silver.Blazor.Editor.Components.Solution.BaseEntityComp
 
             // Removal from the base entity happens whether or not any references were found.
             BaseEntity.Properties.Property.Remove(Property);
-            // Not awaited, so the caller is notified before ApplyChange runs and may see the list
-            // before the change is saved.
-            PropertyListUpdated.InvokeAsync();
+            // The caller is notified once the change is applied.
             editorService.ApplyChange(Solution, BaseEntity);
+            await PropertyListUpdated.InvokeAsync();
 
             isVisible = false;
         }

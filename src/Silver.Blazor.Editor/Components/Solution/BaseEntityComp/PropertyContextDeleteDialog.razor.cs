@@ -69,7 +69,7 @@ namespace Silver.Blazor.Editor.Components.Solution.BaseEntityComp
 
         #region EventCall
 
-        private void ConfirmDelete()
+        private async Task ConfirmDelete()
         {
             // References are stripped only when a reference was found during the scan.
             if (nullProperty != null)
@@ -96,9 +96,9 @@ namespace Silver.Blazor.Editor.Components.Solution.BaseEntityComp
 
             // Base entity change is applied even when no business entity referenced the property.
             BaseEntity.Properties.Property.Remove(Property);
-            // Fire-and-forget; runs before the change is applied.
-            PropertyListUpdated.InvokeAsync();
+            // The caller is notified once the change is applied.
             editorService.ApplyChange(Solution, BaseEntity);
+            await PropertyListUpdated.InvokeAsync();
 
             CloseDialog();
         }

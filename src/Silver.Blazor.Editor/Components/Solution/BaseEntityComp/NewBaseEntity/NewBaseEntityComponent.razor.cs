@@ -172,6 +172,8 @@ namespace Silver.Blazor.Editor.Components.Solution.BaseEntityComp.NewBaseEntity
            // The table schema is read before any check, so each Apply makes a database call even
            // when the entity name is empty.
            var databaseTablelist = domainService.GetOledbDataBaseTableSchema(GetDataBaseConnectionString());
+            // The table name is marked again only if its own checks below fail.
+            IsDatabaseColumNameValid = true;
             // The normalized values are written back to the fields, so the text boxes show the
             // cleaned names after Apply. For example, " Sales Order " becomes "SalesOrder".
             baseEntityName = NormalizeBaseEntityName(baseEntityName);
@@ -226,8 +228,6 @@ namespace Silver.Blazor.Editor.Components.Solution.BaseEntityComp.NewBaseEntity
                 }
                 else 
                 {
-                    // The table-name flag is cleared only when every check passes, so a stale
-                    // table-name error can stay beside a newly failed entity-name error.
                     IsDatabaseColumNameValid = true;
                     return true;
                 }
@@ -284,12 +284,12 @@ namespace Silver.Blazor.Editor.Components.Solution.BaseEntityComp.NewBaseEntity
 
         /// <summary>
         /// Looks up the connection string of the selected OleDB domain. A missing identifier yields
-        /// null here and the property access throws.
+        /// no connection string.
         /// </summary>
         private string GetDataBaseConnectionString()
         {
             var database = Solution.Configuration.Domains.OleDB.FirstOrDefault(x => x.Identifier == SelectedDomainIdentifier);
-            return database.ConnectionString;
+            return database?.ConnectionString;
         }
     }
 }

@@ -35,10 +35,10 @@ namespace Silver.Blazor.Editor.Components.Solution.BaseEntityComp.SourceComponen
 
         private string GetDataBaseName()
         {
-            // The entity's OleDB identifier must match a configured OleDB domain; if none does,
-            // database is null and the next line throws.
-            var database = Solution.Configuration.Domains.OleDB.FirstOrDefault(x => x.Identifier == BaseEntityModel.Domain.OleDB.OleDBIdentifier);
-            ConnectionStringBuilderModel cb= SqlBuilder.TryParsConnectionString(database.ConnectionString);
+            // When the entity's OleDB identifier matches no configured OleDB domain, the script
+            // names no database.
+            var database = Solution.Configuration.Domains.OleDB.FirstOrDefault(x => x.Identifier == BaseEntityModel.Domain.OleDB?.OleDBIdentifier);
+            ConnectionStringBuilderModel cb= SqlBuilder.TryParsConnectionString(database?.ConnectionString);
             return cb.DatabaseName;
         }
     }
