@@ -57,9 +57,9 @@ namespace Silver.Services.EditorServices
         /// <summary>Called on every render: one shared list.</summary>
         public List<SilverComboBoxModel> GetSearchOperators() => searchOperators;
 
-        /// <summary>The search operators plus the lookup ones, for security exceptions and filters.</summary>
+        /// <summary>The search operators plus the lookup one ("In"), for security exceptions and filters.</summary>
         public List<SilverComboBoxModel> GetExtendedSearchOperators() =>
-            searchOperators.Concat(new[] { new SilverComboBoxModel("In", "In lookup"), new SilverComboBoxModel("NotIn", "Not in lookup") }).ToList();
+            searchOperators.Concat(new[] { new SilverComboBoxModel("In", "In lookup") }).ToList();
 
         private static void Replace<T>(List<T> items, T item, Func<T, string> name)
         {
