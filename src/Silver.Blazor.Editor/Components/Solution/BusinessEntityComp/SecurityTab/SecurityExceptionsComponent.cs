@@ -104,9 +104,9 @@ public class SecurityExceptionsComponent : SilverSolutionComponentBase
                     // re-render, not a list update.
                     __builder.AddComponentParameter(45, "OnUpdateOrAdd", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<Silver.Models.EditModel.BusinessEntity.Exception>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Silver.Models.EditModel.BusinessEntity.Exception>((object)this, new global::System.Action(this.StateHasChanged))));
                     __builder.AddComponentParameter(46, "OnDelete", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<Silver.Models.EditModel.BusinessEntity.Exception>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Silver.Models.EditModel.BusinessEntity.Exception>((object)this, new global::System.Func<global::Silver.Models.EditModel.BusinessEntity.Exception, global::System.Threading.Tasks.Task>(this.Delete))));
-                    // Every render appends the captured modal again, so the list grows with
-                    // duplicates and with modals of deleted rows; lookups take the first match by
-                    // exception instance.
+                    // Each row's modal is appended once, when it is created; modals of deleted
+                    // rows stay in the list, and lookups take the first match by exception
+                    // instance.
                     __builder.AddComponentReferenceCapture(47, (__value) =>
                     {
                         adder = (global::Silver.Blazor.Editor.Components.Solution.BusinessEntityComp.SecurityTab.Modals.ExceptionModalComponent)__value;
@@ -194,8 +194,8 @@ public class SecurityExceptionsComponent : SilverSolutionComponentBase
     /// </summary>
     private void AddSecurity()
     {
-        // Exceptions.Exception is still null at this point; the table renders with no body until
-        // OnParametersSet next runs and creates the collection.
+        // The new Exceptions already holds an empty collection, so exceptions can be added at
+        // once.
         BusinessEntity.Security = new Security
         {
             Create = "Allow",
@@ -210,7 +210,7 @@ public class SecurityExceptionsComponent : SilverSolutionComponentBase
     }
 
     /// <summary>
-    /// Modal references gathered during rendering, one per row per render; never cleared.
+    /// Modal references gathered during rendering, one per row's modal; never cleared.
     /// </summary>
     private List<ExceptionModalComponent> exceptions = new();
 }

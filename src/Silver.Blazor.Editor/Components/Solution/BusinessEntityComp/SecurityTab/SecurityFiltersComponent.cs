@@ -104,8 +104,8 @@ public class SecurityFiltersComponent : SilverSolutionComponentBase
                     // after saving.
                     __builder.AddComponentParameter(45, "OnUpdateOrAdd", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<Silver.Models.EditModel.BusinessEntity.Filter>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Silver.Models.EditModel.BusinessEntity.Filter>((object)this, new global::System.Action(this.StateHasChanged))));
                     __builder.AddComponentParameter(46, "OnDelete", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<Silver.Models.EditModel.BusinessEntity.Filter>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Silver.Models.EditModel.BusinessEntity.Filter>((object)this, new global::System.Func<global::Silver.Models.EditModel.BusinessEntity.Filter, global::System.Threading.Tasks.Task>(this.Delete))));
-                    // Each render adds the captured modal to the list again; stale and duplicate
-                    // entries stay and the first match wins in EditFilter.
+                    // Each row's modal is added to the list once, when it is created; modals of
+                    // deleted rows stay and the first match wins in EditFilter.
                     __builder.AddComponentReferenceCapture(47, (__value) =>
                     {
                         adder = (global::Silver.Blazor.Editor.Components.Solution.BusinessEntityComp.SecurityTab.Modals.FilterModalComponent)__value;
@@ -199,8 +199,7 @@ public class SecurityFiltersComponent : SilverSolutionComponentBase
             Exceptions = new Exceptions(),
             Filters = new Filters()
         };
-        // Filters.Filter is still null here, so the table body is skipped until OnParametersSet
-        // runs again and creates the collection.
+        // The new Filters already holds an empty collection, so filters can be added at once.
         StateHasChanged();
     }
 
