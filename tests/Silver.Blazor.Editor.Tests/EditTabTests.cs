@@ -145,6 +145,33 @@ namespace Silver.Blazor.Editor.Tests
         }
 
         [Fact]
+        public void J5_SavingANewEntryBeforeItsChoicesAddsNothing()
+        {
+            var app = Open(Products + "/Attributes&Composition");
+            Click(app, "button", "Add BaseEntity");
+            app.Find("button.ms-auto").Click();
+            Pick(app, ".e-dialog", 0, "Customer(");
+            app.Find("button.ms-auto").Click();
+
+            Assert.Single(Entity("Products").BaseEntity);
+            Assert.NotEmpty(app.FindAll(".e-dialog"));
+        }
+
+        [Fact]
+        public void J5_ANewEntryForABaseEntityAlreadyThereUpdatesIt()
+        {
+            var app = Open(Customers + "/Attributes&Composition");
+            Click(app, "button", "Add BaseEntity");
+            Pick(app, ".e-dialog", 0, "CustomerAddress(");
+            app.Find(".e-dialog select").Change("Id");
+            Pick(app, ".e-dialog", 1, "Street");
+            Click(app, "button", "Apply Change");
+
+            Assert.Equal(new[] { "Customer", "CustomerAddress" }, Entity("Customers").BaseEntity.Select(x => x.Name));
+            Assert.Equal("Street", Entity("Customers").BaseEntity[1].Property.Single(p => p.SynchMasterPropertyName == "Id").BaseEntityPropertyName);
+        }
+
+        [Fact]
         public void J6_J8_EditsModesAndCrudPosition_AndShowsTheWayToABlockingSecurity()
         {
             var app = Open(Customers + "/Attributes&Composition");
@@ -212,6 +239,31 @@ namespace Silver.Blazor.Editor.Tests
             Assert.Equal(Customers + "/Properties/Email", Address);
             Row(app, "City").Find("tr").Click();
             Assert.Equal(Customers + "/Properties/City", Address);
+        }
+
+        [Fact]
+        public void J1_ACollapsedSectionOpensAgainFromTheAddress()
+        {
+            var app = Open(Customers + "/Properties");
+            Header(app, "Properties");
+            Assert.Empty(app.FindComponents<PropertiesComponent>());
+
+            Navigation.NavigateTo(Customers + "/Properties");
+            Assert.NotEmpty(app.FindComponents<PropertiesComponent>());
+        }
+
+        [Fact]
+        public void J11_AnEntityShownAfterASystemOneMayRemoveProperties()
+        {
+            Entity("Customers").Level = "System";
+            Action<ComponentParameterCollectionBuilder<CascadingValue<BusinessEntityEditModel>>> Show(string entity) => p => p
+                .Add(c => c.Name, "BusinessEntity").Add(c => c.Value, Entity(entity))
+                .AddChildContent<PropertiesComponent>(c => c.Add(x => x.Uri, "/Editor/7/BusinessEntities/" + entity + "/Properties"));
+            var cut = Render(Show("Customers"));
+            Assert.Contains("disabled-button", cut.Find("#delete-property-button-email").ClassName);
+
+            cut.Render(Show("Products"));
+            Assert.DoesNotContain("disabled-button", cut.Find("#delete-property-button-price").ClassName);
         }
 
         [Fact]

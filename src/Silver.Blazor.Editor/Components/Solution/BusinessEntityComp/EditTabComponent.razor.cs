@@ -57,6 +57,7 @@ namespace Silver.Blazor.Editor.Components.Solution.BusinessEntityComp
                 DeselectProperty();
            
             }
+            expandedItem = "";
             // An empty segment list points the address back at the entity itself, with no section.
             UriInfo info = new UriInfo(false, false, UriInfo.UriEntityType.BusinessEntity, BSE.Name, new List<string>() );
             uriUpdate.InvokeBSEUriUpdate(info);

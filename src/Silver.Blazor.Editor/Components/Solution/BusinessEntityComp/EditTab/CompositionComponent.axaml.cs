@@ -369,7 +369,7 @@ namespace Silver.Blazor.Editor.Components.Solution.BusinessEntityComp.EditTab
                 builder.AddAttribute(212, "data-ripple", "true");
                 // The label follows the same name match that Save uses to decide between add and
                 // update.
-                builder.AddContent(213, BSE.BaseEntity.Any(x => x.Name == SBBE.Name) ? "Apply Change" : "Add BaseEntity");
+                builder.AddContent(213, BSE.BaseEntity.Any(x => x.Name == (SBBE.Name ?? selectedBaseEntityEditModel?.Name)) ? "Apply Change" : "Add BaseEntity");
                 builder.CloseElement();
 
                 builder.CloseElement();
@@ -377,17 +377,15 @@ namespace Silver.Blazor.Editor.Components.Solution.BusinessEntityComp.EditTab
         }
 
         /// <summary>
-        /// The list of base entities is reloaded on every parameter set. The security flag is only
-        /// ever turned on here, never back off.
+        /// The list of base entities is reloaded on every parameter set. The security flag follows
+        /// the current entity.
         /// </summary>
         protected override void OnParametersSet()
         {
             baseEntityEditModels = baseEntityEditService.GetBaseEntityList(Solution);
 
             //Set WarningIcon Icon for security
-            if(BSE != null && (BSE.Security?.Create == "Block" || BSE.Security?.Retrieve == "Block" || BSE.Security?.Delete == "Block")) {
-                showSecurityIcon= true;    
-            }
+            showSecurityIcon = BSE != null && (BSE.Security?.Create == "Block" || BSE.Security?.Retrieve == "Block" || BSE.Security?.Delete == "Block");
         }
 
         /// <summary>
@@ -452,20 +450,25 @@ namespace Silver.Blazor.Editor.Components.Solution.BusinessEntityComp.EditTab
         }
 
         /// <summary>
-        /// Matches on Name. If no base entity in BSE has the edited name, this is an add. Otherwise
-        /// the edited copy's fields are written back onto the existing instance.
+        /// Matches on Name, for a new entry the name of the chosen base entity. If no base entity in
+        /// BSE has that name, this is an add. Otherwise the edited copy's fields are written back
+        /// onto the existing instance.
         /// </summary>
         private void Save()
         {
-            var be = BSE.BaseEntity.FirstOrDefault(x => x.Name ==  SBBE.Name);
+            var be = BSE.BaseEntity.FirstOrDefault(x => x.Name == (SBBE.Name ?? selectedBaseEntityEditModel?.Name));
             if (be == null)
             {
                 // For a new synched entity, the name and domain come from the dropdown choice, and
                 // the only property is the one mapping between the base entity property and the
-                // synced property. Property and selectedBaseEntityEditModel must both be set here,
-                // or this throws.
+                // synced property. Until both a base entity and its property are chosen, nothing is
+                // added and the dialog stays open.
                 if(SBBE.Behaviour == "Synched")
                 {
+                    if (selectedBaseEntityEditModel == null || Property == null)
+                    {
+                        return;
+                    }
                     SBBE.Name = selectedBaseEntityEditModel.Name;
                     SBBE.Domain = selectedBaseEntityEditModel.Domain.GetDomainType();
                     SBBE.Property = new System.Collections.ObjectModel.ObservableCollection<Property>();
@@ -488,7 +491,8 @@ namespace Silver.Blazor.Editor.Components.Solution.BusinessEntityComp.EditTab
                 be.Name = selectedBaseEntityEditModel?.Name ?? SBBE.Name;
                 be.CrudPosition = SBBE.CrudPosition;
                 be.AddNewMode = SBBE.AddNewMode;
-                be.Behaviour = SBBE.Behaviour;
+                // A new entry that picks the Main base entity leaves it Main.
+                be.Behaviour = be.Behaviour == "Main" ? be.Behaviour : SBBE.Behaviour;
                 be.DeleteMode= SBBE.DeleteMode;
 
                 if (Property != null)

@@ -191,12 +191,8 @@ namespace Silver.Blazor.Editor.Components.Solution.BusinessEntityComp.EditTab
         private bool propertyDeselected = false;
         protected override async Task OnParametersSetAsync()
         {
-            // Once set, the flag is never cleared by this component. After a "System" level entity
-            // has been shown, deletion stays disabled for later entities as well.
-            if (BSE.Level == "System")
-            {
-                deletePropertyDisabled = true;
-            }
+            // Deletion is disabled while a "System" level entity is shown.
+            deletePropertyDisabled = BSE.Level == "System";
 
             // When the incoming business entity has another name than the previous one, this
             // instance now shows another entity. The selection is cleared and kept cleared, so the

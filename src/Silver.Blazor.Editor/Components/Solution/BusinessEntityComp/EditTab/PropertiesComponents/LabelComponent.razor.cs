@@ -51,6 +51,7 @@ namespace Silver.Blazor.Editor.Components.Solution.BusinessEntityComp.EditTab.Pr
             }
             if (BusinessBaseEntity != null)
             {
+                headerTextList.Clear();
                 if (BusinessBaseEntity.Property.Count > 0)
                 {
                     foreach (Models.EditModel.BusinessEntity.Property prop in BusinessBaseEntity.Property)
@@ -60,7 +61,6 @@ namespace Silver.Blazor.Editor.Components.Solution.BusinessEntityComp.EditTab.Pr
                             headerTextList.Add(prop.Label.HeaderText);
                         }
                     }
-                    // headerTextList is never cleared, so each parameter set appends again;
                     // Distinct keeps the combo box free of duplicates, e.g. ["Name","Name","Id"]
                     // becomes ["Name","Id"].
                     headerTextList = headerTextList.Distinct().ToList();

@@ -70,8 +70,8 @@ namespace Silver.Blazor.Editor.Components.Solution.BusinessEntityComp.EditTab.Pr
 
 
         /// <summary>
-        /// Search is hidden when the property is backed by data storage or its data type is exactly
-        /// "oledbimage"; with no property or entity it stays visible.
+        /// Search is hidden when the property is backed by data storage or its data type is
+        /// "oledbimage" in any case; with no property or entity it stays visible.
         /// </summary>
         private bool AccordionSearchVisibility()
         {
@@ -92,7 +92,7 @@ namespace Silver.Blazor.Editor.Components.Solution.BusinessEntityComp.EditTab.Pr
                 var baseEntityDataType = GetPropertyDataType(SelectedProperty.BaseEntityPropertyName, businessBaseEntity.Name);
 
 
-                if (baseEntityDataType == "oledbimage")
+                if (baseEntityDataType?.ToLower() == "oledbimage")
                     return false;
             }
 
