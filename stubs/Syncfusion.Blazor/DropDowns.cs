@@ -29,19 +29,6 @@ namespace Syncfusion.Blazor.DropDowns
         void SetFields(string text, string value, string groupBy);
     }
 
-    /// <summary>Events of a combo box, called untyped because callers pair them with lists of another item type.</summary>
-    internal interface IComboEvents
-    {
-        Task<bool> SelectAsync(object item, string text);
-        Task ChangedAsync(object value);
-    }
-
-    /// <summary>The list of an SfComboBox, which its events find untyped.</summary>
-    internal interface IComboHost
-    {
-        IComboEvents Events { set; }
-    }
-
     /// <summary>The list of an SfDropDownList, which its templates find without knowing its value type.</summary>
     internal interface ITemplateHost
     {
@@ -267,7 +254,7 @@ namespace Syncfusion.Blazor.DropDowns
     }
 
     /// <summary>A text input with suggestions from DataSource; free text is accepted as the value.</summary>
-    public class SfComboBox<TValue, TItem> : ComponentBase, IFieldsHost, IComboHost
+    public class SfComboBox<TValue, TItem> : ComponentBase, IFieldsHost
     {
         private readonly ListFields<TValue, TItem> fields = new ListFields<TValue, TItem>();
         private readonly string listId = "sf-combo-" + Guid.NewGuid().ToString("N");
@@ -278,9 +265,9 @@ namespace Syncfusion.Blazor.DropDowns
         [Parameter] public IEnumerable<TItem> DataSource { get; set; }
         [Parameter] public RenderFragment ChildContent { get; set; }
 
-        private IComboEvents events;
+        private ComboBoxEvents<TValue, TItem> events;
 
-        IComboEvents IComboHost.Events { set => events = value; }
+        internal ComboBoxEvents<TValue, TItem> Events { set => events = value; }
 
         void IFieldsHost.SetFields(string text, string value, string groupBy)
         {
@@ -319,8 +306,7 @@ namespace Syncfusion.Blazor.DropDowns
         private async Task Commit(List<TItem> items, string text)
         {
             int index = items.FindIndex(i => fields.TextOf(i) == text);
-            object item = index >= 0 ? items[index] : null;
-            if (index >= 0 && events != null && !await events.SelectAsync(item, text))
+            if (index >= 0 && events != null && !await events.SelectAsync(items[index]))
             {
                 return;
             }
@@ -505,7 +491,7 @@ namespace Syncfusion.Blazor.DropDowns
     }
 
     /// <summary>The events of an enclosing SfComboBox of the same value and item types.</summary>
-    public class ComboBoxEvents<TValue, TItem> : ComponentBase, IComboEvents
+    public class ComboBoxEvents<TValue, TItem> : ComponentBase
     {
         [CascadingParameter] private SfComboBox<TValue, TItem> Host { get; set; }
         [Parameter] public EventCallback<ChangeEventArgs<TValue, TItem>> ValueChange { get; set; }
@@ -515,18 +501,18 @@ namespace Syncfusion.Blazor.DropDowns
         {
             if (Host != null)
             {
-                ((IComboHost)Host).Events = this;
+                Host.Events = this;
             }
         }
 
-        async Task<bool> IComboEvents.SelectAsync(object item, string text)
+        internal async Task<bool> SelectAsync(TItem item)
         {
-            SelectEventArgs<TItem> args = new SelectEventArgs<TItem> { ItemData = (TItem)item };
+            SelectEventArgs<TItem> args = new SelectEventArgs<TItem> { ItemData = item };
             await OnValueSelect.InvokeAsync(args);
             return !args.Cancel;
         }
 
-        Task IComboEvents.ChangedAsync(object value) =>
-            ValueChange.InvokeAsync(new ChangeEventArgs<TValue, TItem> { Value = StandIn.To<TValue>(value) });
+        internal Task ChangedAsync(TValue value) =>
+            ValueChange.InvokeAsync(new ChangeEventArgs<TValue, TItem> { Value = value });
     }
 }

@@ -64,6 +64,15 @@ namespace Silver.Blazor.Editor.Tests
             DropDown().QuerySelectorAll("li.e-list-item").First(li => li.TextContent.StartsWith(item)).Click();
         }
 
+        /// <summary>"Add BaseEntity", then the base entity and the property synched to the entity's Id.</summary>
+        private static void NewEntry(IRenderedComponent<Routes> app, string baseEntity, string property)
+        {
+            Click(app, "button", "Add BaseEntity");
+            Pick(app, ".e-dialog", 0, baseEntity + "(");
+            app.Find(".e-dialog select").Change("Id");
+            Pick(app, ".e-dialog", 1, property);
+        }
+
         /// <summary>Adds a property from the open "Add Available Properties" dialog.</summary>
         private static void AddAvailable(IRenderedComponent<Routes> app, string property) =>
             app.FindComponents<AvailablePropertiesComponent>().Single(d => d.Instance.IsVisible)
@@ -126,10 +135,7 @@ namespace Silver.Blazor.Editor.Tests
         public void J5_AddsASynchedBaseEntityAndItsProperties_ToAnEntityWithoutSecurity()
         {
             var app = Open(Products + "/Attributes&Composition");
-            Click(app, "button", "Add BaseEntity");
-            Pick(app, ".e-dialog", 0, "Customer(");
-            app.Find(".e-dialog select").Change("Id");
-            Pick(app, ".e-dialog", 1, "Id");
+            NewEntry(app, "Customer", "Id");
             app.Find("button.ms-auto").Click();
 
             var added = Entity("Products").BaseEntity.Last();
@@ -161,10 +167,7 @@ namespace Silver.Blazor.Editor.Tests
         public void J5_ANewEntryForABaseEntityAlreadyThereUpdatesIt()
         {
             var app = Open(Customers + "/Attributes&Composition");
-            Click(app, "button", "Add BaseEntity");
-            Pick(app, ".e-dialog", 0, "CustomerAddress(");
-            app.Find(".e-dialog select").Change("Id");
-            Pick(app, ".e-dialog", 1, "Street");
+            NewEntry(app, "CustomerAddress", "Street");
             Click(app, "button", "Apply Change");
 
             Assert.Equal(new[] { "Customer", "CustomerAddress" }, Entity("Customers").BaseEntity.Select(x => x.Name));

@@ -88,13 +88,10 @@ namespace Silver.Blazor.Editor.Components.Solution.BaseEntityComp
                     if(BusinessBaseEntity != null && BEProperty != null)
                     {
                         baseUri+="BaseEntities/"+BusinessBaseEntity.Name+"/";
-                        if(BEProperty != null)
-                        {
-                            baseUri+="Properties/"+BEProperty.BaseEntityPropertyName;
-                            // This path never appends EditTabAccordionName, although the link
-                            // title still mentions it.
-                            return; 
-                        }
+                        baseUri+="Properties/"+BEProperty.BaseEntityPropertyName;
+                        // This path never appends EditTabAccordionName, although the link
+                        // title still mentions it.
+                        return; 
                     }
                     // This is reached only when the business-entity pair is incomplete, so no
                     // entity segment has been appended yet.

@@ -40,11 +40,7 @@ namespace Silver.Blazor.Editor.Components.Solution.BaseEntityComp
         /// </summary>
         protected override async Task OnParametersSetAsync()
         {
-            deletePropertyDisabled = false;
-            if (Property.Level == "System")
-            { 
-                deletePropertyDisabled = true;
-            }
+            deletePropertyDisabled = Property.Level == "System";
         }
 
         #endregion

@@ -228,7 +228,6 @@ namespace Silver.Blazor.Editor.Components.Solution.BaseEntityComp.NewBaseEntity
                 }
                 else 
                 {
-                    IsDatabaseColumNameValid = true;
                     return true;
                 }
             }
