@@ -87,14 +87,14 @@ public class AddPropertyToBusinessEntityDialog : SilverSolutionComponentBase
         {
 	        // Pairs each checkbox value with its index to look up the business entity at the same
 	        // position in relatedBeList.
-	        foreach (var (item, index) in confirmedRelatedBEList.Select((item, index) => (item, index)))
+	        foreach (var (isChecked, index) in confirmedRelatedBEList.Select((isChecked, index) => (isChecked, index)))
 	        {
-                var item1 = relatedBeList[index];
+                var relatedBe = relatedBeList[index];
                 // The base-entity entry inside the business entity is found again by
                 // case-insensitive name; if none matches, that business entity is skipped even
                 // when checked.
-                var matchedBE = item1.BaseEntity.FirstOrDefault(x => x.Name.ToLower() == BaseEntity.Name.ToLower());
-                if (item && matchedBE != null)
+                var matchedBE = relatedBe.BaseEntity.FirstOrDefault(x => x.Name.ToLower() == BaseEntity.Name.ToLower());
+                if (isChecked && matchedBE != null)
                 {
                     // The copy is added hidden and read-only (not shown on add or update, not
                     // editable), labelled with the property name, and with empty Source and

@@ -25,7 +25,7 @@ namespace Silver.Blazor.Editor.Components.Solution.BaseEntityComp
         {
             [Inject] IToastService toastService { get; set; }
             [Inject] IDomainService domainService { get; set; }
-            [Inject] IEditorService es { get; set; }
+            [Inject] IEditorService editorService { get; set; }
             [Inject] IBaseEntityEditService baseEES { get; set; }
             [Inject] IControllerService controllerService { get; set; }
             [Inject] ISolutionService solutionService { get; set; }
@@ -105,17 +105,17 @@ namespace Silver.Blazor.Editor.Components.Solution.BaseEntityComp
             {
                 if(Identifier != null)
                 {
-                    List<DbTableInfo> l = domainService.GetOledbDataBaseTableSchema(Identifier.ConnectionString);
+                    List<DbTableInfo> tables = domainService.GetOledbDataBaseTableSchema(Identifier.ConnectionString);
 
                     // The list is rebuilt from scratch so that tables modelled since the last
                     // parameter set drop out instead of piling up.
                     TableNames = new List<DbTableInfo>();
-                    foreach (DbTableInfo tableName in l)
+                    foreach (DbTableInfo table in tables)
                     {
                         // A table is left out once any existing base entity maps to it by
                         // DataTableName. The comparison is exact and case-sensitive.
-                        if(!BaseEntityEditModelList.Any(x=>x.Domain.OleDB.DataTableName == tableName.TABLE_NAME))
-                        TableNames.Add(tableName);
+                        if(!BaseEntityEditModelList.Any(x=>x.Domain.OleDB.DataTableName == table.TABLE_NAME))
+                        TableNames.Add(table);
 
                     }
                 }

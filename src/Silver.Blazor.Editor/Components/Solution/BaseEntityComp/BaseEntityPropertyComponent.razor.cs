@@ -78,12 +78,12 @@ namespace Silver.Blazor.Editor.Components.Solution.BaseEntityComp
             // Splits the page address on "/". The section name is taken from segment 7, and only
             // when segment 5 is non-empty. For "/a/b/c/d/E/P/S", the split gives an empty segment
             // 0, so segment 5 is "P" and segment 7 is "S".
-            var uri = !string.IsNullOrEmpty(Uri) ? Uri.Split("/") : new string[0];
-            if (uri.Count() > 5 && !string.IsNullOrEmpty(uri[5]))
+            var splitUri = !string.IsNullOrEmpty(Uri) ? Uri.Split("/") : new string[0];
+            if (splitUri.Count() > 5 && !string.IsNullOrEmpty(splitUri[5]))
             {
-                if (uri.Count() > 7 && !string.IsNullOrEmpty(uri[7]))
+                if (splitUri.Count() > 7 && !string.IsNullOrEmpty(splitUri[7]))
                 {
-                    expandedItem = uri[7];
+                    expandedItem = splitUri[7];
                 }
             }
         }
@@ -124,10 +124,10 @@ namespace Silver.Blazor.Editor.Components.Solution.BaseEntityComp
 
                 if (Property.DataType.ToLower() == "string" || Property.DataType.ToLower() == "guid")
                 {
-                    var metdataStoraged = BaseEntityModel.Properties.Property.Where(p => p.Input.ControlType == "SilverFileUploader");
-                    foreach (var be in metdataStoraged)
+                    var fileUploaders = BaseEntityModel.Properties.Property.Where(p => p.Input.ControlType == "SilverFileUploader");
+                    foreach (var uploader in fileUploaders)
                     {
-                        if (be.DataStorage == Property.BaseEntityPropertyName)
+                        if (uploader.DataStorage == Property.BaseEntityPropertyName)
                             return false;
                     }
                 }
@@ -296,16 +296,16 @@ namespace Silver.Blazor.Editor.Components.Solution.BaseEntityComp
         private List<Property> GetEndRangeProperties(Property property)
         {
             var propsList = BaseEntityModel.Properties.Property.Where(x => x.DataType == property.DataType && x.Id != property.Id);
-            var pp = new List<Property>();
+            var endRangeProperties = new List<Property>();
             foreach (Property prop in propsList)
             {
                 if (!BaseEntityModel.Properties.Property.Any(x => x.RangeEndProperty == prop.BaseEntityPropertyName && x.Id != Property.Id))
                 {
-                    pp.Add(prop);
+                    endRangeProperties.Add(prop);
                 }
             }
 
-            return pp;
+            return endRangeProperties;
         }
 
         /// <summary>
@@ -359,10 +359,10 @@ namespace Silver.Blazor.Editor.Components.Solution.BaseEntityComp
         /// </summary>
         private List<Property> GetFileServerStorageSource()
         {
-            var q = BaseEntityModel.Properties.Property.Where(x => x != Property && x.DataType == "string" && (string.IsNullOrEmpty(x.Input.ControlType) || x.Input.ControlType.ToLower() == "textbox"));
+            var storageSources = BaseEntityModel.Properties.Property.Where(x => x != Property && x.DataType == "string" && (string.IsNullOrEmpty(x.Input.ControlType) || x.Input.ControlType.ToLower() == "textbox"));
 
-            if (q != null)
-                return q.ToList();
+            if (storageSources != null)
+                return storageSources.ToList();
 
             return new List<Property>();
         }

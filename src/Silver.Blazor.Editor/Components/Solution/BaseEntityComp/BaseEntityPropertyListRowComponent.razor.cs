@@ -380,13 +380,13 @@ public partial class BaseEntityPropertyListRowComponent : SilverSolutionComponen
         // The row's position decides which moves are offered. The first row (index 0) gets no Move
         // Up and the last row gets no Move Down. MoveUpProperty and MoveDownProperty depend on
         // this, because their Insert would fall outside the list at those ends.
-        int count = BaseEntityModel.Properties.Property.IndexOf(property);
-        if (count != 0)
+        int index = BaseEntityModel.Properties.Property.IndexOf(property);
+        if (index != 0)
         {
             menuItems.Add(new MenuItem { Id = "MoveUp", Text = "Move Up" });
         }
 
-        if (count != BaseEntityModel.Properties.Property.Count - 1)
+        if (index != BaseEntityModel.Properties.Property.Count - 1)
         {
             menuItems.Add(new MenuItem { Id = "MoveDown", Text = "Move Down" });
         }

@@ -54,7 +54,7 @@ namespace Silver.Blazor.Editor.Components.Solution.BaseEntityComp
 
             // Cleared on each open so a previous opening's matches are not listed twice.
             relatedBEList.Clear();
-            nullProperty = null;
+            referencingProperty = null;
 
             var businessEntities = businessEES.GetList(Solution);
 
@@ -73,7 +73,7 @@ namespace Silver.Blazor.Editor.Components.Solution.BaseEntityComp
                         if (baseModeltarget != null ) 
                         {
                             // Kept once any business entity that uses the base entity holds it.
-                            nullProperty ??= baseModeltarget.Property.FirstOrDefault(x => x.BaseEntityPropertyName == Property.BaseEntityPropertyName);
+                            referencingProperty ??= baseModeltarget.Property.FirstOrDefault(x => x.BaseEntityPropertyName == Property.BaseEntityPropertyName);
                         }
                     }
                 }
@@ -85,7 +85,7 @@ namespace Silver.Blazor.Editor.Components.Solution.BaseEntityComp
         {
             // When no business entity carries the property, only the base entity's own list is
             // changed.
-            if (nullProperty != null)
+            if (referencingProperty != null)
             {
                 if (relatedBEList != null && relatedBEList.Count() > 0)
                 {
@@ -146,7 +146,7 @@ namespace Silver.Blazor.Editor.Components.Solution.BaseEntityComp
         /// Non-null means at least one related business entity holds a reference to the property;
         /// switches the dialog text and button label.
         /// </summary>
-        private Silver.Models.EditModel.BusinessEntity.Property nullProperty;
+        private Silver.Models.EditModel.BusinessEntity.Property referencingProperty;
 
         #endregion
     }

@@ -39,7 +39,7 @@ namespace Silver.Blazor.Editor.Components.Solution.BaseEntityComp
         {
             // Cleared first so repeated parameter sets do not accumulate duplicates.
             relatedBEList.Clear();
-            nullProperty = null;
+            referencingProperty = null;
 
             var businessEntities = businessEES.GetList(Solution);
 
@@ -56,7 +56,7 @@ namespace Silver.Blazor.Editor.Components.Solution.BaseEntityComp
                         if (baseModeltarget != null)
                         {
                             // Kept once any business entity that uses the base entity holds it.
-                            nullProperty ??= baseModeltarget.Property.FirstOrDefault(x => x.BaseEntityPropertyName == Property.BaseEntityPropertyName);
+                            referencingProperty ??= baseModeltarget.Property.FirstOrDefault(x => x.BaseEntityPropertyName == Property.BaseEntityPropertyName);
                         }
                     }
                 }
@@ -72,7 +72,7 @@ namespace Silver.Blazor.Editor.Components.Solution.BaseEntityComp
         private async Task ConfirmDelete()
         {
             // References are stripped only when a reference was found during the scan.
-            if (nullProperty != null)
+            if (referencingProperty != null)
             {
                 if (relatedBEList != null && relatedBEList.Count() > 0)
                 {
@@ -129,7 +129,7 @@ namespace Silver.Blazor.Editor.Components.Solution.BaseEntityComp
 
         private List<BusinessEntityEditModel> relatedBEList = new();
 
-        private Silver.Models.EditModel.BusinessEntity.Property nullProperty;
+        private Silver.Models.EditModel.BusinessEntity.Property referencingProperty;
 
         #endregion
 

@@ -39,7 +39,7 @@ namespace Silver.Blazor.Editor.Components.Solution.BusinessEntityComp
         [Inject] IAppUriUpdate uriUpdate { get; set; }
         [Inject] ISilverJsHandler jsHandler { get; set; }
 
-        [Inject] IEditorService es { get; set; }
+        [Inject] IEditorService editorService { get; set; }
         [Inject] IBaseEntityEditService baseEEs { get; set; }
         private string displayRole;
 
@@ -410,7 +410,7 @@ namespace Silver.Blazor.Editor.Components.Solution.BusinessEntityComp
             builder.OpenElement(1, "td");
             builder.OpenComponent<SfDropDownList<string, SilverComboBoxModel>>(2);
             builder.AddComponentParameter(3, "CssClass", "p-0");
-            builder.AddComponentParameter(4, "DataSource", es.GetSearchOperators());
+            builder.AddComponentParameter(4, "DataSource", editorService.GetSearchOperators());
             builder.AddComponentParameter(5, "ShowClearButton", true);
             // Search operators cannot be chosen for the types SearchDisable excludes, though the
             // search field toggle remains.
@@ -693,10 +693,10 @@ namespace Silver.Blazor.Editor.Components.Solution.BusinessEntityComp
                 // Taken before removal, so the index still refers to the target's original
                 // position. This matches where the drop zones are drawn.
                 int newIndex = GetIndex(property);
-                var copyElement = cachedProperties[currentIndex];
+                var movedProperty = cachedProperties[currentIndex];
 
                 cachedProperties.RemoveAt(currentIndex);
-                cachedProperties.Insert(newIndex, copyElement);
+                cachedProperties.Insert(newIndex, movedProperty);
 
                 // The moved item is now at newIndex. Keeping currentIndex on it keeps the
                 // highlight correct until dragend clears dragStarted.
@@ -735,10 +735,10 @@ namespace Silver.Blazor.Editor.Components.Solution.BusinessEntityComp
             var baseEntity = GetBaseEntity(prop);
             if (baseEntity != null)
             {
-                var baseBe = baseEntity.Properties.Property.FirstOrDefault(p => p.BaseEntityPropertyName == prop.BaseEntityPropertyName);
-                if (baseBe != null)
+                var baseEntityProperty = baseEntity.Properties.Property.FirstOrDefault(p => p.BaseEntityPropertyName == prop.BaseEntityPropertyName);
+                if (baseEntityProperty != null)
                 {
-                    return baseBe.DataType;
+                    return baseEntityProperty.DataType;
                 }
             }
             return "";

@@ -38,9 +38,9 @@ namespace Silver.Blazor.Editor.Components.Solution.BaseEntityComp.NewBaseEntity
         string dBTableName;
         private bool showDialog = false;
         private bool IsBaseEntityNameValid = true;
-        private bool IsDatabaseColumNameValid = true;
+        private bool IsDatabaseTableNameValid = true;
         private string BENameerrorMessage;
-        private string DBColumnNameerrorMessage;
+        private string DBTableNameErrorMessage;
         protected override async Task OnParametersSetAsync()
         {
         }
@@ -137,11 +137,11 @@ namespace Silver.Blazor.Editor.Components.Solution.BaseEntityComp.NewBaseEntity
                     __builder3.CloseComponent();
                     __builder3.CloseElement();
                     __builder3.CloseElement();
-                    if (!IsDatabaseColumNameValid)
+                    if (!IsDatabaseTableNameValid)
                     {
                         __builder3.OpenElement(62, "div");
                         __builder3.AddAttribute(63, "class", "text-danger");
-                        __builder3.AddContent(64, DBColumnNameerrorMessage);
+                        __builder3.AddContent(64, DBTableNameErrorMessage);
                         __builder3.CloseElement();
                     }
                     __builder3.OpenElement(65, "div");
@@ -150,7 +150,7 @@ namespace Silver.Blazor.Editor.Components.Solution.BaseEntityComp.NewBaseEntity
                     __builder3.OpenElement(68, "div");
                     __builder3.AddAttribute(69, "class", "ms-3 w-50");
                     __builder3.OpenComponent<Syncfusion.Blazor.Inputs.SfTextBox>(70);
-                    __builder3.AddAttribute(71, "CssClass", IsDatabaseColumNameValid ? "" : "e-error");
+                    __builder3.AddAttribute(71, "CssClass", IsDatabaseTableNameValid ? "" : "e-error");
                     __builder3.AddAttribute(72, "Value", dBTableName);
                     __builder3.AddAttribute(73, "ValueChanged", EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => dBTableName = __value, dBTableName)));
                     __builder3.AddAttribute(74, "ValueExpression", (System.Linq.Expressions.Expression<Func<string>>)(() => dBTableName));
@@ -173,7 +173,7 @@ namespace Silver.Blazor.Editor.Components.Solution.BaseEntityComp.NewBaseEntity
            // when the entity name is empty.
            var databaseTablelist = domainService.GetOledbDataBaseTableSchema(GetDataBaseConnectionString());
             // The table name is marked again only if its own checks below fail.
-            IsDatabaseColumNameValid = true;
+            IsDatabaseTableNameValid = true;
             // The normalized values are written back to the fields, so the text boxes show the
             // cleaned names after Apply. For example, " Sales Order " becomes "SalesOrder".
             baseEntityName = NormalizeBaseEntityName(baseEntityName);
@@ -207,22 +207,22 @@ namespace Silver.Blazor.Editor.Components.Solution.BaseEntityComp.NewBaseEntity
                 // Database Tablename
                 if (string.IsNullOrEmpty(dBTableName))
                 {
-                    IsDatabaseColumNameValid = false;
-                    DBColumnNameerrorMessage = "Name field is empty";
+                    IsDatabaseTableNameValid = false;
+                    DBTableNameErrorMessage = "Name field is empty";
                     StateHasChanged();
                     return false;
                 }
                 else if (databaseTablelist!=null && databaseTablelist.Any(dbinfo => dbinfo.TABLE_NAME.ToLower()== dBTableName.ToLower()))
                 {
-                    IsDatabaseColumNameValid = false;
-                    DBColumnNameerrorMessage = "Name exist in Database";
+                    IsDatabaseTableNameValid = false;
+                    DBTableNameErrorMessage = "Name exist in Database";
                     StateHasChanged();
                     return false;
                 }
                 else if (pluralize.IsSingular(dBTableName))
                 {
-                    IsDatabaseColumNameValid = false;
-                    DBColumnNameerrorMessage = "Database table name must be plural";
+                    IsDatabaseTableNameValid = false;
+                    DBTableNameErrorMessage = "Database table name must be plural";
                     StateHasChanged();
                     return false;
                 }
@@ -274,7 +274,7 @@ namespace Silver.Blazor.Editor.Components.Solution.BaseEntityComp.NewBaseEntity
                 // Both flags are reset so the dialog opens without old errors if it is shown
                 // again.
                 IsBaseEntityNameValid = true;
-                IsDatabaseColumNameValid = true;
+                IsDatabaseTableNameValid = true;
                 // The route uses the normalized name, which is the same name passed to
                 // AddNewBaseEntity.
                 navManager.NavigateTo($"/Editor/{Solution.Configuration.ID}/BaseEntities/{baseEntityName}");

@@ -22,7 +22,7 @@ namespace Silver.Blazor.Editor.Components.Solution.BaseEntityComp.SourceComponen
         [Inject]
         private IDomainService domainService { get; set; }
         [Inject]
-        private IEntityDependencyService eds{ get; set; }
+        private IEntityDependencyService entityDependencyService{ get; set; }
 
         protected override void BuildRenderTree(RenderTreeBuilder __builder)
         {

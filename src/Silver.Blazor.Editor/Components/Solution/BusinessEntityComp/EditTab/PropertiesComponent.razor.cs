@@ -95,11 +95,11 @@ namespace Silver.Blazor.Editor.Components.Solution.BusinessEntityComp.EditTab
 
             // The edit panel appears only when both a property and the name of its base entity are
             // known.
-            if (SelectedProperty != null && SelectedBaseEntity != null)
+            if (SelectedProperty != null && selectedBaseEntityName != null)
             {
                 builder.OpenComponent<PropertyEditComponent>(49);
                 builder.AddComponentParameter(50, "SelectedProperty", SelectedProperty);
-                builder.AddComponentParameter(51, "BaseEntityName", SelectedBaseEntity);
+                builder.AddComponentParameter(51, "BaseEntityName", selectedBaseEntityName);
                 builder.AddComponentParameter(52, "ExpandedItem", expandedItem);
                 // The edit panel reports changes to its expanded item back here. The next
                 // selection then carries the expanded item into the address.
@@ -177,12 +177,12 @@ namespace Silver.Blazor.Editor.Components.Solution.BusinessEntityComp.EditTab
         /// Asks for confirmation in the browser before removing the property from the base entity's
         /// list. If the user cancels, the list is left unchanged.
         /// </summary>
-        private async Task RemoveBaseReference(BaseEntity be, Property businessEntityBaseEntity)
+        private async Task RemoveBaseReference(BaseEntity be, Property property)
         {            
-            var confirm = await jsHandler.Confirm($"Do you confirm to remove refrence to property {businessEntityBaseEntity.BaseEntityPropertyName}");
+            var confirm = await jsHandler.Confirm($"Do you confirm to remove refrence to property {property.BaseEntityPropertyName}");
             if (confirm)
             {
-                be.Property.Remove(businessEntityBaseEntity);
+                be.Property.Remove(property);
             }
         }
 
@@ -213,14 +213,14 @@ namespace Silver.Blazor.Editor.Components.Solution.BusinessEntityComp.EditTab
                     // expanded item. For "/a/b/c/d/Properties/Name/Item", splitting gives 8 parts:
                     // index 0 is the empty part before the leading slash, index 6 is "Name" and
                     // index 7 is "Item".
-                    var checkUri = !string.IsNullOrEmpty(Uri) ? Uri.Split("/").Count() : 0;
-                    if (checkUri > 6)
+                    var segmentCount = !string.IsNullOrEmpty(Uri) ? Uri.Split("/").Count() : 0;
+                    if (segmentCount > 6)
                     {
                         var propertyName = Uri.Split("/")[6];
                         // If no property matches the name in the address, the selection keeps its
                         // previous value. Matching is case-sensitive.
                         SelectProperty(propertyName);
-                        if (checkUri > 7)
+                        if (segmentCount > 7)
                         {
                             // The expanded item is stored in lower case. SelectProperty later
                             // writes it back into the address in that form.
@@ -231,7 +231,7 @@ namespace Silver.Blazor.Editor.Components.Solution.BusinessEntityComp.EditTab
             }
         }
         private string beName;
-        private string SelectedBaseEntity;
+        private string selectedBaseEntityName;
         /// <summary>
         /// Searches every base entity for the first property whose BaseEntityPropertyName equals
         /// the given name. It records that property, the name of its base entity, and that base
@@ -246,8 +246,8 @@ namespace Silver.Blazor.Editor.Components.Solution.BusinessEntityComp.EditTab
                     if (p.BaseEntityPropertyName == propertyName)
                     {
                         SelectedProperty = p;
-                        SelectedBaseEntity = be.Name;
-                        baseEntity = baseEES.GetBaseEntity(Solution, SelectedBaseEntity);
+                        selectedBaseEntityName = be.Name;
+                        baseEntity = baseEES.GetBaseEntity(Solution, selectedBaseEntityName);
                         return;
                     }
                 }
@@ -264,8 +264,8 @@ namespace Silver.Blazor.Editor.Components.Solution.BusinessEntityComp.EditTab
                 {
                     if (!string.IsNullOrEmpty(Uri) && Uri.Contains("Properties"))
                     {
-                        var checkUri = !string.IsNullOrEmpty(Uri) ? Uri.Split("/").Count() : 0;
-                        if (checkUri > 6)
+                        var segmentCount = !string.IsNullOrEmpty(Uri) ? Uri.Split("/").Count() : 0;
+                        if (segmentCount > 6)
                         {
                             var propertyName = Uri.Split("/")[6];
                             await jsHandler.ScrollIntoView($"delete-property-button-{propertyName.ToLower()}");
@@ -308,9 +308,9 @@ namespace Silver.Blazor.Editor.Components.Solution.BusinessEntityComp.EditTab
         {
             propertyDeselected = false;
             SelectedProperty = property;
-            SelectedBaseEntity = businessBe.Name;
+            selectedBaseEntityName = businessBe.Name;
 
-            var u = new UriInfo(
+            var uri = new UriInfo(
                 false,
                 false,
                 UriInfo.UriEntityType.BusinessEntity,
@@ -322,10 +322,10 @@ namespace Silver.Blazor.Editor.Components.Solution.BusinessEntityComp.EditTab
                 });
             if ( !string.IsNullOrEmpty(expandedItem) )
             {
-                u.Layers.Add(expandedItem);
+                uri.Layers.Add(expandedItem);
             }
 
-            uriUpdate.InvokeBSEUriUpdate(u);
+            uriUpdate.InvokeBSEUriUpdate(uri);
 
             businessBaseEntity = businessBe;
         }

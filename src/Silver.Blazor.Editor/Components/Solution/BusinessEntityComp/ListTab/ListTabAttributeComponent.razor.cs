@@ -299,10 +299,10 @@ public class ListTabAttributeComponent : SilverSolutionComponentBase
     {
         if (Uri != null && Uri.Contains("List"))
         {
-            var uris = Uri.Split("/");
-            var lastUri = uris.LastOrDefault();
+            var segments = Uri.Split("/");
+            var lastSegment = segments.LastOrDefault();
 
-            if (uris.Count() > 6)
+            if (segments.Count() > 6)
             {
                 List<string> tabOption = [
                     "attributes",
@@ -313,9 +313,9 @@ public class ListTabAttributeComponent : SilverSolutionComponentBase
                 // The last segment is compared case-insensitively by lowercasing it. It is passed
                 // on with its original casing. Any trailing segment not in the list is ignored and
                 // leaves the current tab unchanged.
-                if (lastUri != null && tabOption.Contains(lastUri.ToLower()))
+                if (lastSegment != null && tabOption.Contains(lastSegment.ToLower()))
                 {
-                    SetTab(lastUri);
+                    SetTab(lastSegment);
                 }
             }
         }

@@ -19,7 +19,7 @@ namespace Silver.Blazor.Editor.Components.Solution.BusinessEntityComp.ListTab
     {
         [Inject] private JsonSerializerSettings jsonSettings { get; set; }
 
-        [Inject] private Silver.Services.EditorServices.IEditorService es { get; set; }
+        [Inject] private Silver.Services.EditorServices.IEditorService editorService { get; set; }
         [Inject] private IAppUriUpdate uriUpdate { get; set; }
         [Inject] IEditorAppState appState { get; set; }
         [Inject] ISilverJsHandler jsHandler { get; set; }
@@ -364,8 +364,8 @@ namespace Silver.Blazor.Editor.Components.Solution.BusinessEntityComp.ListTab
                     // Splitting on "/" gives a leading empty segment when the address starts with
                     // a slash, so index 6 is the list name and index 7 the tab name. This takes
                     // effect only when there are more than six segments.
-                    int num = string.IsNullOrEmpty(Uri) ? 0 : Uri.Split("/").Count();
-                    if (num > 6)
+                    int segmentCount = string.IsNullOrEmpty(Uri) ? 0 : Uri.Split("/").Count();
+                    if (segmentCount > 6)
                     {
                         var listName = Uri.Split("/")[6];
                         // The list name from the address overrides the first-list default set
@@ -450,14 +450,14 @@ namespace Silver.Blazor.Editor.Components.Solution.BusinessEntityComp.ListTab
 
         /// <summary>
         /// Keeps everything before "BusinessEntities" in the current address and appends the new
-        /// path. If Uri does not contain that word, temp[0] is the whole address and the path is
+        /// path. If Uri does not contain that word, parts[0] is the whole address and the path is
         /// appended after it.
         /// </summary>
         void OnListUriUpdate(UriInfo uri)
         {
             var uriPath = uri.UriPath;
-            var temp = Uri.Split("BusinessEntities");
-            Uri = temp[0] + uriPath;
+            var parts = Uri.Split("BusinessEntities");
+            Uri = parts[0] + uriPath;
         }
 
         void OnSelect(Syncfusion.Blazor.Navigations.SelectEventArgs args)
@@ -490,8 +490,8 @@ namespace Silver.Blazor.Editor.Components.Solution.BusinessEntityComp.ListTab
         /// </summary>
         private async Task RemoveBeList(BusinessEntityListEditModel bel)
         {
-            var userFeed = await jsHandler.Confirm("This change is irreversible, do you want to continue?");
-            if (userFeed)
+            var confirm = await jsHandler.Confirm("This change is irreversible, do you want to continue?");
+            if (confirm)
             {
                 // The local removal is immediate. The list is then reloaded from the service after
                 // the delete, so the in-memory state matches the stored one.
@@ -523,7 +523,7 @@ namespace Silver.Blazor.Editor.Components.Solution.BusinessEntityComp.ListTab
             RelatedList = BusinessEntityLists.Where(x => x.BusinessEntityName == BusinessEntity.Name);
             BusinessEntityLists.Add(beList);
             LoadBListProperties(beList);
-            es.ApplyChange(Solution, beList);
+            editorService.ApplyChange(Solution, beList);
             // Marks the solution as having unsaved changes.
             appState.AddPendingSolution(Solution);
             appState.InvokeBSEListUpdated();
@@ -539,13 +539,13 @@ namespace Silver.Blazor.Editor.Components.Solution.BusinessEntityComp.ListTab
             var marker = 0;
             if (RelatedList.Any(x => x.Name == name))
             {
-                var num = RelatedList.Count();
-                while (num > 0)
+                var triesLeft = RelatedList.Count();
+                while (triesLeft > 0)
                 {
                     marker++;
                     if (!RelatedList.Any(x => x.Name == name + marker.ToString()))
                         break;
-                    num--;
+                    triesLeft--;
                 }
                 name = beList.Name + marker.ToString();
             }

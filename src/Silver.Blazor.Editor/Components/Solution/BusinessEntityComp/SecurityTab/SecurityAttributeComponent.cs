@@ -112,10 +112,10 @@ namespace Silver.Blazor.Editor.Components.Solution.BusinessEntityComp.SecurityTa
                 if (Uri.Split("/").Count() > 6)
                 {
                     var tabs = new string[] { "Attribute", "Prechecks", "Filters", "Exceptions" };
-                    var val = Uri.Split("/").LastOrDefault();
-                    if (val != null && tabs.Contains(val))
+                    var lastSegment = Uri.Split("/").LastOrDefault();
+                    if (lastSegment != null && tabs.Contains(lastSegment))
                     {
-                        SetTab(val);
+                        SetTab(lastSegment);
                     }
                 }
             }

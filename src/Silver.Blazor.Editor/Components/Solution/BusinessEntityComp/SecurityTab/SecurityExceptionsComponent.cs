@@ -133,7 +133,7 @@ public class SecurityExceptionsComponent : SilverSolutionComponentBase
     /// </summary>
     private ExceptionModalComponent adder
     {
-        set => exceptions.Add(value);
+        set => exceptionModals.Add(value);
     }
 
     [Parameter] public string Uri { get; set; }
@@ -170,7 +170,7 @@ public class SecurityExceptionsComponent : SilverSolutionComponentBase
 
         // Matching is by reference through Exception's equality; if no modal was captured for this
         // exception, FirstOrDefault returns null and ShowModal throws.
-        var exceptionModalComponent = exceptions.FirstOrDefault(x => x.Exception == exception);
+        var exceptionModalComponent = exceptionModals.FirstOrDefault(x => x.Exception == exception);
         exceptionModalComponent.ShowModal();
     }
 
@@ -212,5 +212,5 @@ public class SecurityExceptionsComponent : SilverSolutionComponentBase
     /// <summary>
     /// Modal references gathered during rendering, one per row's modal; never cleared.
     /// </summary>
-    private List<ExceptionModalComponent> exceptions = new();
+    private List<ExceptionModalComponent> exceptionModals = new();
 }

@@ -127,11 +127,11 @@ public class SecurityFiltersComponent : SilverSolutionComponentBase
     }
 
     /// <summary>
-    /// Setter-only so each reference capture appends to the filters list.
+    /// Setter-only so each reference capture appends to the filterModals list.
     /// </summary>
     private FilterModalComponent adder
     {
-        set => filters.Add(value);
+        set => filterModals.Add(value);
     }
 
     [Parameter] public string Uri { get; set; }
@@ -166,7 +166,7 @@ public class SecurityFiltersComponent : SilverSolutionComponentBase
     {
         // If no captured modal refers to this filter instance, the result is null and the next
         // call throws.
-        var filterModalComponent = filters.FirstOrDefault(x => x.Filter == filter);
+        var filterModalComponent = filterModals.FirstOrDefault(x => x.Filter == filter);
         filterModalComponent.ShowModal();
     }
 
@@ -207,5 +207,5 @@ public class SecurityFiltersComponent : SilverSolutionComponentBase
     /// <summary>
     /// Modal references gathered during rendering; the list is only appended to.
     /// </summary>
-    private List<FilterModalComponent> filters = new();
+    private List<FilterModalComponent> filterModals = new();
 }

@@ -13,9 +13,9 @@ public partial class SecurityPrechecksComponent : SilverSolutionComponentBase
     [CascadingParameter(Name = "BusinessEntity")]
     public BusinessEntityEditModel BusinessEntity { get; set; }
 
-    private PreCheckModalComponent adder { set { prechecks.Add(value); } }
+    private PreCheckModalComponent adder { set { preCheckModals.Add(value); } }
 
-    List<PreCheckModalComponent> prechecks = new List<PreCheckModalComponent>();
+    List<PreCheckModalComponent> preCheckModals = new List<PreCheckModalComponent>();
 
     [Parameter]
     public string Uri { get; set; }
@@ -45,8 +45,8 @@ public partial class SecurityPrechecksComponent : SilverSolutionComponentBase
     private void EditPrecheck(PreCheck check)
     {
         // This takes the first modal bound to this pre-check. Its lookup is by reference.
-        var x = prechecks.FirstOrDefault(x => x.PreCheck == check);
-        x.ShowModal();
+        var preCheckModalComponent = preCheckModals.FirstOrDefault(x => x.PreCheck == check);
+        preCheckModalComponent.ShowModal();
     }
 
     private async Task Delete(PreCheck precheck)
@@ -74,8 +74,8 @@ public partial class SecurityPrechecksComponent : SilverSolutionComponentBase
         if (BusinessEntity.Security.PreChecks.PreCheck.Max(x => x.Priority) != precheck.Priority)
         {
             // This is the mirror of IncreasePriority: it swaps with the nearest higher priority.
-            var prevPrecheck = BusinessEntity.Security.PreChecks.PreCheck.Where(x => x.Priority > precheck.Priority).MinBy(x => x.Priority);
-            (prevPrecheck.Priority, precheck.Priority) = (precheck.Priority, prevPrecheck.Priority);
+            var nextPrecheck = BusinessEntity.Security.PreChecks.PreCheck.Where(x => x.Priority > precheck.Priority).MinBy(x => x.Priority);
+            (nextPrecheck.Priority, precheck.Priority) = (precheck.Priority, nextPrecheck.Priority);
         }
         StateHasChanged();
     }

@@ -307,8 +307,8 @@ namespace Silver.Blazor.Editor.Components.Solution.BusinessEntityComp.EditTab.Pr
         /// </summary>
         private string GetBarcodeTooltip()
         {
-            SilverComboBoxModel barcodeValue = BarcodeTypes.FirstOrDefault(x => x.StringValue == BarcodeSettings.Type);
-            return barcodeValue.LongDescription;
+            SilverComboBoxModel barcodeType = BarcodeTypes.FirstOrDefault(x => x.StringValue == BarcodeSettings.Type);
+            return barcodeType.LongDescription;
         }
         /// <summary>
         /// Maps the stored Type string to the Syncfusion enum. Every case label must equal a

@@ -70,7 +70,7 @@ namespace Silver.Blazor.Editor.Components.Solution.BusinessEntityComp.EditTab.Pr
             base.OnParametersSet();
         }
         [Inject]
-        IBaseEntityEditService bees { get; set; }
+        IBaseEntityEditService baseEntityEditService { get; set; }
         [Inject]
         private IBaseModelDataStorageService baseModelService { get; set; }
         List<string> headerTextList = new List<string>();

@@ -35,5 +35,5 @@ public partial class PropSearchComponent
     /// Supplies the options of the default search operator dropdown.
     /// </summary>
     [Inject]
-    private IEditorService es { get; set; }
+    private IEditorService editorService { get; set; }
 }

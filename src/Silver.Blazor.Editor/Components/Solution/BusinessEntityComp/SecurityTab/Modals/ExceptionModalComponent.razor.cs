@@ -16,7 +16,7 @@ public partial class ExceptionModalComponent : SilverSolutionComponentBase
     [Parameter]  public bool NewException { get; set; } = false;
     [Parameter]  public EventCallback<Exception> OnUpdateOrAdd { get; set; }
     [Parameter]  public EventCallback<Exception> OnDelete { get; set; }
-    [Inject] private IEditorService ES { get; set; }
+    [Inject] private IEditorService editorService { get; set; }
     [Inject] private ISilverJsHandler jsHandler { get; set; }
     private bool enableLookup = false;
     public bool IsVisible { get; set; } = false;
@@ -26,7 +26,7 @@ public partial class ExceptionModalComponent : SilverSolutionComponentBase
     protected override void OnInitialized()
     {
         // Loaded once per component instance; the operator dropdown binds to this list.
-        if (searchOperators == null) searchOperators = ES.GetExtendedSearchOperators();
+        if (searchOperators == null) searchOperators = editorService.GetExtendedSearchOperators();
     }
     
     protected override void OnParametersSet()
@@ -81,8 +81,8 @@ public partial class ExceptionModalComponent : SilverSolutionComponentBase
     private async Task DeleteException()
     {
         // Nothing is removed or passed to the parent unless the user confirms.
-        bool r = await jsHandler.Confirm($"This change is irreversible, do you want to continue?");
-        if (r)
+        bool confirmed = await jsHandler.Confirm($"This change is irreversible, do you want to continue?");
+        if (confirmed)
         {
             IsVisible = false;
             await OnDelete.InvokeAsync(Exception);

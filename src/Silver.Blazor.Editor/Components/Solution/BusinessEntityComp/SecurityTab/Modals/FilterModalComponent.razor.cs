@@ -22,7 +22,7 @@ namespace Silver.Blazor.Editor.Components.Solution.BusinessEntityComp.SecurityTa
         [CascadingParameter(Name = "BusinessEntity")]
         public BusinessEntityEditModel BusinessEntity { get; set; }
         [Inject]
-        IEditorService ES { get; set; }
+        IEditorService editorService { get; set; }
         [Inject]
         ISilverJsHandler jsHandler { get; set; }
 
@@ -299,7 +299,7 @@ namespace Silver.Blazor.Editor.Components.Solution.BusinessEntityComp.SecurityTa
         {
             // The operator list is fetched once per component instance and reused on every render.
             if (searchOperators == null)
-                searchOperators = ES.GetExtendedSearchOperators();
+                searchOperators = editorService.GetExtendedSearchOperators();
         }
 
 
