@@ -45,7 +45,7 @@ namespace Silver.Blazor.Editor.Components.Solution.BaseEntityComp
                     builder.AddAttribute(1, "class", "form-group");
                     builder.AddMarkupContent(2, "<label>Select Table</label>\n        ");
                     builder.OpenComponent<SfComboBox<string, DbTableInfo>>(3);
-                    builder.AddComponentParameter(4, "DataSource", (IEnumerable<DbTableInfo>)TableNames);
+                    builder.AddComponentParameter(4, "DataSource", TableNames);
                     builder.AddComponentParameter(5, "Value", SelectedTable);
                     builder.AddComponentParameter(6, "ValueChanged", EventCallback.Factory.Create<string>(this, (string value) => SelectedTable = value));
                     builder.AddComponentParameter(7, "ValueExpression", (Expression<Func<string>>)(() => SelectedTable));

@@ -40,12 +40,12 @@ public partial class BaseEntityPropertyListRowComponent : SilverSolutionComponen
     protected override void BuildRenderTree(RenderTreeBuilder __builder)
     {
         __builder.OpenElement(0, "tr");
-        __builder.AddAttribute(1, "onclick", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.MouseEventArgs>((object) this, new System.Action(() => SelectProperty(Property))));
+        __builder.AddAttribute(1, "onclick", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.MouseEventArgs>(this, () => SelectProperty(Property)));
         __builder.AddAttribute(2, "id", id);
         // Reference comparison. The row is highlighted when it is the selected property, and also
         // while its context menu is open, so the row under the menu stays marked until the menu
         // closes.
-        __builder.AddAttribute(3, "class", !((object) Property != (object) SelectedProperty && !isContextMenuOpen) ? "active" : "");
+        __builder.AddAttribute(3, "class", !(Property != SelectedProperty && !isContextMenuOpen) ? "active" : "");
         __builder.OpenElement(4, "td");
         __builder.AddAttribute(5, "scope", "row");
         __builder.OpenElement(6, "div");
@@ -68,14 +68,14 @@ public partial class BaseEntityPropertyListRowComponent : SilverSolutionComponen
             __builder.AddAttribute(11, "title", "New propety");
             __builder.OpenElement(12, "i");
             // On the selected row the icon is white instead of green so it stays readable.
-            __builder.AddAttribute(13, "class", string.Concat((object) SelectedProperty == (object) Property ? "text-white" : "text-success", " fas fa-check-square"));
+            __builder.AddAttribute(13, "class", string.Concat(SelectedProperty == Property ? "text-white" : "text-success", " fas fa-check-square"));
             __builder.CloseElement();
             __builder.CloseElement();
         }
 
         // Plain varbinary data icon. It excludes the property named "FileStorage", which gets its
         // own icon below, and inputs with the Thumbnail control type.
-        if (Property.DbColumnInfo.DATA_TYPE == "varbinary" && Property.BaseEntityPropertyName != "FileStorage" && (object) Property.Input != null && Property.Input.ControlType != "Thumbnail")
+        if (Property.DbColumnInfo.DATA_TYPE == "varbinary" && Property.BaseEntityPropertyName != "FileStorage" && Property.Input != null && Property.Input.ControlType != "Thumbnail")
         {
             __builder.AddMarkupContent(14, "<span title=\"Property is data\"><i class=\"fas fa-database\"></i></span>");
         }
@@ -93,7 +93,7 @@ public partial class BaseEntityPropertyListRowComponent : SilverSolutionComponen
             __builder.AddMarkupContent(18, "<span title=\"Property has file uploader ControlType\"><i class=\"fas fa-upload\"></i></span>");
         }
 
-        if (Property.DataType == "oledbimage" && (object) Property.Input != null && Property.Input.ControlType == "Thumbnail")
+        if (Property.DataType == "oledbimage" && Property.Input != null && Property.Input.ControlType == "Thumbnail")
         {
             __builder.OpenElement(19, "span");
             __builder.AddAttribute(20, "title", string.Concat("Property is thumbnail. Target property: ", this.FindTargetedThumbnail()));
@@ -108,13 +108,13 @@ public partial class BaseEntityPropertyListRowComponent : SilverSolutionComponen
             __builder.OpenElement(22, "span");
             __builder.AddAttribute(23, "title", string.Concat("Property is file uploader. Target property: ", this.FindTargetedFileUploader()));
             __builder.OpenElement(24, "i");
-            __builder.AddAttribute(25, "class", string.Concat("fas fa-database ", (object) SelectedProperty == (object) Property ? "text-white" : "text-primary"));
+            __builder.AddAttribute(25, "class", string.Concat("fas fa-database ", SelectedProperty == Property ? "text-white" : "text-primary"));
             __builder.CloseElement();
             __builder.CloseElement();
         }
 
         // A label is treated as a lookup only when its ControlType is exactly "LookUpLabel".
-        if ((object) Property.Label != null && Property.Label.ControlType == "LookUpLabel")
+        if (Property.Label != null && Property.Label.ControlType == "LookUpLabel")
         {
             __builder.OpenElement(26, "span");
             __builder.AddAttribute(27, "title", string.Concat("Property label lookup: ", Property.Label.LookupName));
@@ -124,7 +124,7 @@ public partial class BaseEntityPropertyListRowComponent : SilverSolutionComponen
 
         // An input control type starting with "CSSilver" is shown as an input lookup, with its
         // LookupName in the tooltip.
-        if ((object) Property.Input != null && !string.IsNullOrEmpty(Property.Input.ControlType) && Property.Input.ControlType.StartsWith("CSSilver"))
+        if (Property.Input != null && !string.IsNullOrEmpty(Property.Input.ControlType) && Property.Input.ControlType.StartsWith("CSSilver"))
         {
             __builder.OpenElement(29, "span");
             __builder.AddAttribute(30, "title", string.Concat("Property input lookup: ", Property.Input.LookupName));
@@ -189,11 +189,11 @@ public partial class BaseEntityPropertyListRowComponent : SilverSolutionComponen
         __builder.AddMarkupContent(59, "\n    ");
         __builder.OpenElement(60, "td");
         __builder.OpenComponent<DeletePropertyDialog>(61);
-        __builder.AddComponentParameter(62, "BaseEntity", (object) Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<BaseEntityEditModel>(this.BaseEntityModel));
-        __builder.AddComponentParameter(63, "Property", (object) Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Property>(this.Property));
-        __builder.AddComponentParameter(64, "PropertyListUpdated", (object) Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<EventCallback>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create((object) this, new System.Func<System.Threading.Tasks.Task>(() => PropertyListUpdated.InvokeAsync()))));
+        __builder.AddComponentParameter(62, "BaseEntity", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<BaseEntityEditModel>(this.BaseEntityModel));
+        __builder.AddComponentParameter(63, "Property", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Property>(this.Property));
+        __builder.AddComponentParameter(64, "PropertyListUpdated", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<EventCallback>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create(this, () => PropertyListUpdated.InvokeAsync())));
         // The delete button switches to white text on the selected row, matching the icons.
-        __builder.AddComponentParameter(65, "CssString", (object) Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>((object) this.Property == (object) this.SelectedProperty ? "remove-button text-white" : "remove-button"));
+        __builder.AddComponentParameter(65, "CssString", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(this.Property == this.SelectedProperty ? "remove-button text-white" : "remove-button"));
         __builder.CloseComponent();
         __builder.CloseElement();
         __builder.CloseElement();
@@ -201,20 +201,20 @@ public partial class BaseEntityPropertyListRowComponent : SilverSolutionComponen
         __builder.OpenComponent<SfContextMenu<MenuItem>>(67);
         // The menu is bound to the "#" + id selector, so it opens only on this row's tr element.
         // The per-instance id is what keeps one row's menu from attaching to another row.
-        __builder.AddComponentParameter(68, "Target", (object) Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>("#" + this.id));
-        __builder.AddComponentParameter(69, "Items", (object) Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<List<MenuItem>>(this.GetMenuItems(this.Property)));
+        __builder.AddComponentParameter(68, "Target", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>("#" + this.id));
+        __builder.AddComponentParameter(69, "Items", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<List<MenuItem>>(this.GetMenuItems(this.Property)));
         __builder.AddAttribute(70, "ChildContent", (RenderFragment) ((RenderTreeBuilder __builder2) =>
         {
             __builder2.OpenComponent<MenuEvents<MenuItem>>(71);
             // OnOpen and OnClose only toggle the flag used for the active class above. They do not
             // change the selection.
-            __builder2.AddComponentParameter(72, "OnOpen", (object) Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<EventCallback<BeforeOpenCloseMenuEventArgs<MenuItem>>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<BeforeOpenCloseMenuEventArgs<MenuItem>>((object) this, new System.Action(() => this.isContextMenuOpen = true))));
-            __builder2.AddComponentParameter(73, "OnClose", (object) Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<EventCallback<BeforeOpenCloseMenuEventArgs<MenuItem>>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<BeforeOpenCloseMenuEventArgs<MenuItem>>((object) this, new System.Action(() => this.isContextMenuOpen = false))));
-            __builder2.AddComponentParameter(74, "ItemSelected", (object) Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<EventCallback<MenuEventArgs<MenuItem>>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<MenuEventArgs<MenuItem>>((object) this, new System.Action<MenuEventArgs<MenuItem>>(((MenuEventArgs<MenuItem> args) => this.selectedHandler(args))))));
+            __builder2.AddComponentParameter(72, "OnOpen", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<EventCallback<BeforeOpenCloseMenuEventArgs<MenuItem>>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<BeforeOpenCloseMenuEventArgs<MenuItem>>(this, () => this.isContextMenuOpen = true)));
+            __builder2.AddComponentParameter(73, "OnClose", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<EventCallback<BeforeOpenCloseMenuEventArgs<MenuItem>>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<BeforeOpenCloseMenuEventArgs<MenuItem>>(this, () => this.isContextMenuOpen = false)));
+            __builder2.AddComponentParameter(74, "ItemSelected", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<EventCallback<MenuEventArgs<MenuItem>>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<MenuEventArgs<MenuItem>>(this, this.selectedHandler)));
             __builder2.CloseComponent();
         }));
         // Keying the menu by the same id ties the menu instance to this row across re-renders.
-        __builder.SetKey((object) this.id);
+        __builder.SetKey(this.id);
         __builder.AddComponentReferenceCapture(75, (object __value) =>
         {
             this.contextMenu = (SfContextMenu<MenuItem>) __value;
@@ -223,26 +223,26 @@ public partial class BaseEntityPropertyListRowComponent : SilverSolutionComponen
         if (contextDeleteDialog)
         {
             __builder.OpenComponent<PropertyContextDeleteDialog>(76);
-            __builder.AddComponentParameter(77, "BaseEntity", (object) Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<BaseEntityEditModel>(this.BaseEntityModel));
-            __builder.AddComponentParameter(78, "Property", (object) Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Property>(this.Property));
+            __builder.AddComponentParameter(77, "BaseEntity", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<BaseEntityEditModel>(this.BaseEntityModel));
+            __builder.AddComponentParameter(78, "Property", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Property>(this.Property));
             // Closing the dialog clears the flag, which removes the dialog from the render tree on
             // the next render.
-            __builder.AddComponentParameter(79, "OnDialogClose", (object) Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<EventCallback>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create((object) this, new System.Action(ContextDialogClose))));
+            __builder.AddComponentParameter(79, "OnDialogClose", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<EventCallback>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create(this, ContextDialogClose)));
             // A list change from the context delete dialog is forwarded to the parent.
-            __builder.AddComponentParameter(80, "PropertyListUpdated", (object) Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<EventCallback>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create((object) this, new System.Func<System.Threading.Tasks.Task>(() => PropertyListUpdated.InvokeAsync()))));
-            __builder.AddComponentParameter(81, "IsVisible", (object) Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(contextDeleteDialog));
+            __builder.AddComponentParameter(80, "PropertyListUpdated", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<EventCallback>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create(this, () => PropertyListUpdated.InvokeAsync())));
+            __builder.AddComponentParameter(81, "IsVisible", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(contextDeleteDialog));
             __builder.CloseComponent();
         }
         if (addNewPropertyPopup)
         {
             __builder.OpenComponent<AddNewPropertyDialog>(82);
-            __builder.AddComponentParameter(83, "BaseEntity", (object) Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<BaseEntityEditModel>(this.BaseEntityModel));
-            __builder.AddComponentParameter(84, "DialogPopup", (object) Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(addNewPropertyPopup));
-            __builder.AddComponentParameter(85, "Index", (object) Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(newPropertyIndex));
+            __builder.AddComponentParameter(83, "BaseEntity", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<BaseEntityEditModel>(this.BaseEntityModel));
+            __builder.AddComponentParameter(84, "DialogPopup", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(addNewPropertyPopup));
+            __builder.AddComponentParameter(85, "Index", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(newPropertyIndex));
             // Clearing the flag removes the add dialog from the tree. List changes are forwarded
             // to the parent.
-            __builder.AddComponentParameter(86, "DialogClose", (object) Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<EventCallback>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create((object) this, new System.Action(() => addNewPropertyPopup = false))));
-            __builder.AddComponentParameter(87, "PropertyListUpdated", (object) Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<EventCallback>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create((object) this, new System.Func<System.Threading.Tasks.Task>(() => PropertyListUpdated.InvokeAsync()))));
+            __builder.AddComponentParameter(86, "DialogClose", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<EventCallback>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create(this, () => addNewPropertyPopup = false)));
+            __builder.AddComponentParameter(87, "PropertyListUpdated", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<EventCallback>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create(this, () => PropertyListUpdated.InvokeAsync())));
             __builder.CloseComponent();
         }
         // "Add From Database" opens the header's "From Database" list for this base entity.
@@ -251,8 +251,8 @@ public partial class BaseEntityPropertyListRowComponent : SilverSolutionComponen
             __builder.OpenComponent<AddPropertyDialog>(88);
             __builder.AddComponentParameter(89, "BaseEntity", this.BaseEntityModel);
             __builder.AddComponentParameter(90, "FromDatabase", true);
-            __builder.AddComponentParameter(91, "DialogClose", Microsoft.AspNetCore.Components.EventCallback.Factory.Create((object) this, new System.Action(() => addFromDbPopup = false)));
-            __builder.AddComponentParameter(92, "PropertyListUpdated", Microsoft.AspNetCore.Components.EventCallback.Factory.Create((object) this, new System.Func<System.Threading.Tasks.Task>(() => PropertyListUpdated.InvokeAsync())));
+            __builder.AddComponentParameter(91, "DialogClose", Microsoft.AspNetCore.Components.EventCallback.Factory.Create(this, () => addFromDbPopup = false));
+            __builder.AddComponentParameter(92, "PropertyListUpdated", Microsoft.AspNetCore.Components.EventCallback.Factory.Create(this, () => PropertyListUpdated.InvokeAsync()));
             __builder.CloseComponent();
         }
     }

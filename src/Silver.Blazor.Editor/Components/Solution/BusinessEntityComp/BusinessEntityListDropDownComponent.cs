@@ -51,7 +51,7 @@ namespace Silver.Blazor.Editor.Components.Solution.BusinessEntityComp
                 __builder2.AddComponentParameter(11, "FilterType", FilterType.Contains);
                 // Passes whatever belList holds after OnParametersSet; it is reloaded from the
                 // service on every parameter set.
-                __builder2.AddComponentParameter(12, "DataSource", (IEnumerable<BusinessEntityListEditModel>)belList);
+                __builder2.AddComponentParameter(12, "DataSource", belList);
                 __builder2.AddComponentParameter(13, "Width", Width);
                 __builder2.AddComponentParameter(14, "Value", Value);
                 // Writing through the Value setter makes a user pick raise ValueChanged and

@@ -24,7 +24,7 @@ namespace Silver.Blazor.Editor.Components.Solution.BusinessEntityComp
             __builder.AddComponentParameter(2, "CssClass", cssString);
             // Source is null until a BusinessEntity is supplied, so the control renders empty
             // before then.
-            __builder.AddComponentParameter(3, "DataSource", (IEnumerable<SilverComboBoxModel>)source);
+            __builder.AddComponentParameter(3, "DataSource", source);
             __builder.AddComponentParameter(4, "Value", Value);
             __builder.AddComponentParameter(5, "ValueChanged", EventCallback.Factory.Create<List<string>>(this, (List<string> __value) => Value = __value));
             __builder.AddComponentParameter(6, "ValueExpression", (Expression<Func<List<string>>>)(() => Value));

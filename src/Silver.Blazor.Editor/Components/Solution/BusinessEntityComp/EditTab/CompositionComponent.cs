@@ -146,7 +146,7 @@ namespace Silver.Blazor.Editor.Components.Solution.BusinessEntityComp.EditTab
             {
                 builder.OpenElement(49, "button");
                 builder.AddAttribute(50, "class", "btn");
-                builder.AddAttribute(51, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, new Func<Task>(() => Delete(baseEntity))));
+                builder.AddAttribute(51, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => Delete(baseEntity)));
                 builder.AddMarkupContent(52, "<i class=\"fas fa-trash-alt text-danger\"></i>");
                 builder.CloseElement();
             }
@@ -170,7 +170,7 @@ namespace Silver.Blazor.Editor.Components.Solution.BusinessEntityComp.EditTab
             // loaded or chosen Property or SyncedProperty stops the base entity from being changed
             // beneath it.
             builder.AddAttribute(68, "Enabled", SBBE.Behaviour != "Main" && Property == null && SyncedProperty == null);
-            builder.AddAttribute(69, "DataSource", (IEnumerable<BaseEntityEditModel>)baseEntityEditModels);
+            builder.AddAttribute(69, "DataSource", baseEntityEditModels);
             builder.AddAttribute(70, "Value", selectedBaseEntityEditModel);
             builder.AddAttribute(71, "ValueChanged", EventCallback.Factory.Create<BaseEntityEditModel>(this, value => { selectedBaseEntityEditModel = value; }));
             builder.AddAttribute(72, "ValueExpression", (Expression<Func<BaseEntityEditModel>>)(() => selectedBaseEntityEditModel));
@@ -226,7 +226,7 @@ namespace Silver.Blazor.Editor.Components.Solution.BusinessEntityComp.EditTab
                 builder.OpenElement(100, "div");
                 builder.AddAttribute(101, "class", "col-12 col-lg-8");
                 builder.OpenComponent<SfDropDowns.SfDropDownList<EditModelProperty, EditModelProperty>>(102);
-                builder.AddAttribute(103, "DataSource", (IEnumerable<EditModelProperty>)selectedBaseEntityEditModel.Properties.Property);
+                builder.AddAttribute(103, "DataSource", selectedBaseEntityEditModel.Properties.Property);
                 builder.AddAttribute(104, "Value", Property);
                 builder.AddAttribute(105, "ValueChanged", EventCallback.Factory.Create<EditModelProperty>(this, value => { Property = value; }));
                 builder.AddAttribute(106, "ValueExpression", (Expression<Func<EditModelProperty>>)(() => Property));

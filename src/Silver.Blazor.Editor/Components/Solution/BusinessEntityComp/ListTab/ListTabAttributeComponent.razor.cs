@@ -149,7 +149,7 @@ public class ListTabAttributeComponent : SilverSolutionComponentBase
             builder.AddMarkupContent(58, "<td>Start Date</td>\n                    ");
             builder.OpenElement(59, "td");
             builder.OpenComponent<SfDropDownList<string, SilverComboBoxModel>>(60);
-            builder.AddComponentParameter(61, "DataSource", (IEnumerable<SilverComboBoxModel>)dropDownPropertyNames);
+            builder.AddComponentParameter(61, "DataSource", dropDownPropertyNames);
             builder.AddComponentParameter(62, "AllowFiltering", true);
             builder.AddComponentParameter(63, "FilterType", FilterType.Contains);
             builder.AddComponentParameter(64, "Value", model.SchedulerDataStartField);
@@ -171,7 +171,7 @@ public class ListTabAttributeComponent : SilverSolutionComponentBase
             builder.AddMarkupContent(73, "<td> EndDate</td>\n                    ");
             builder.OpenElement(74, "td");
             builder.OpenComponent<SfDropDownList<string, SilverComboBoxModel>>(75);
-            builder.AddComponentParameter(76, "DataSource", (IEnumerable<SilverComboBoxModel>)dropDownPropertyNames);
+            builder.AddComponentParameter(76, "DataSource", dropDownPropertyNames);
             builder.AddComponentParameter(77, "AllowFiltering", true);
             builder.AddComponentParameter(78, "FilterType", FilterType.Contains);
             builder.AddComponentParameter(79, "Value", model.SchedulerDataEndField);
@@ -195,7 +195,7 @@ public class ListTabAttributeComponent : SilverSolutionComponentBase
             builder.OpenComponent<SfDropDownList<string, SilverComboBoxModel>>(90);
             // Start, end and description all draw from the same property list, so the same
             // property can be chosen for more than one of them.
-            builder.AddComponentParameter(91, "DataSource", (IEnumerable<SilverComboBoxModel>)dropDownPropertyNames);
+            builder.AddComponentParameter(91, "DataSource", dropDownPropertyNames);
             builder.AddComponentParameter(92, "AllowFiltering", true);
             builder.AddComponentParameter(93, "FilterType", FilterType.Contains);
             builder.AddComponentParameter(94, "Value", model.SchedulerDataSubjectField);
@@ -217,7 +217,7 @@ public class ListTabAttributeComponent : SilverSolutionComponentBase
             builder.OpenComponent<SfDropDownList<string, SilverComboBoxModel>>(105);
             // Default view has no filtering or grouping, because its options come from a fixed
             // key/value set.
-            builder.AddComponentParameter(106, "DataSource", (IEnumerable<SilverComboBoxModel>)dropDownDefaultViews);
+            builder.AddComponentParameter(106, "DataSource", dropDownDefaultViews);
             builder.AddComponentParameter(107, "Value", model.SchedulerDefaultView);
             builder.AddComponentParameter(108, "ValueChanged", EventCallback.Factory.Create<string>(this, value => model.SchedulerDefaultView = value));
             builder.AddComponentParameter(109, "ValueExpression", (Expression<Func<string>>)(() => model.SchedulerDefaultView));

@@ -50,10 +50,10 @@ public class SecurityExceptionsComponent : SilverSolutionComponentBase
             __builder.OpenElement(11, "div");
             __builder.AddAttribute(12, "class", "card-header");
             __builder.OpenComponent<ExceptionModalComponent>(13);
-            __builder.AddComponentParameter(14, "NewException", (object)true);
+            __builder.AddComponentParameter(14, "NewException", true);
             // The header modal is the "new" dialog; its callback appends the saved exception to
             // the list unless it is already there.
-            __builder.AddComponentParameter(15, "OnUpdateOrAdd", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<Silver.Models.EditModel.BusinessEntity.Exception>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Silver.Models.EditModel.BusinessEntity.Exception>((object)this, new global::System.Func<global::Silver.Models.EditModel.BusinessEntity.Exception, global::System.Threading.Tasks.Task>(this.UpdateException))));
+            __builder.AddComponentParameter(15, "OnUpdateOrAdd", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<Silver.Models.EditModel.BusinessEntity.Exception>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Silver.Models.EditModel.BusinessEntity.Exception>(this, this.UpdateException)));
             __builder.CloseComponent();
             __builder.CloseElement();
             __builder.OpenElement(16, "div");
@@ -99,11 +99,11 @@ public class SecurityExceptionsComponent : SilverSolutionComponentBase
                     __builder.AddMarkupContent(41, "\n                                ");
                     __builder.OpenElement(42, "td");
                     __builder.OpenComponent<ExceptionModalComponent>(43);
-                    __builder.AddComponentParameter(44, "Exception", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Silver.Models.EditModel.BusinessEntity.Exception>(exception));
+                    __builder.AddComponentParameter(44, "Exception", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Silver.Models.EditModel.BusinessEntity.Exception>(exception));
                     // Edits change the bound exception in place, so the row modal only needs a
                     // re-render, not a list update.
-                    __builder.AddComponentParameter(45, "OnUpdateOrAdd", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<Silver.Models.EditModel.BusinessEntity.Exception>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Silver.Models.EditModel.BusinessEntity.Exception>((object)this, new global::System.Action(this.StateHasChanged))));
-                    __builder.AddComponentParameter(46, "OnDelete", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<Silver.Models.EditModel.BusinessEntity.Exception>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Silver.Models.EditModel.BusinessEntity.Exception>((object)this, new global::System.Func<global::Silver.Models.EditModel.BusinessEntity.Exception, global::System.Threading.Tasks.Task>(this.Delete))));
+                    __builder.AddComponentParameter(45, "OnUpdateOrAdd", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<Silver.Models.EditModel.BusinessEntity.Exception>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Silver.Models.EditModel.BusinessEntity.Exception>(this, this.StateHasChanged)));
+                    __builder.AddComponentParameter(46, "OnDelete", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<Silver.Models.EditModel.BusinessEntity.Exception>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Silver.Models.EditModel.BusinessEntity.Exception>(this, this.Delete)));
                     // Each row's modal is appended once, when it is created; modals of deleted
                     // rows stay in the list, and lookups take the first match by exception
                     // instance.

@@ -50,10 +50,10 @@ public class SecurityFiltersComponent : SilverSolutionComponentBase
             __builder.OpenElement(11, "div");
             __builder.AddAttribute(12, "class", "card-header");
             __builder.OpenComponent<FilterModalComponent>(13);
-            __builder.AddComponentParameter(14, "NewFilter", (object)true);
+            __builder.AddComponentParameter(14, "NewFilter", true);
             // The header modal creates a new filter; its callback adds it to the collection unless
             // the same instance is already there.
-            __builder.AddComponentParameter(15, "OnUpdateOrAdd", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<Silver.Models.EditModel.BusinessEntity.Filter>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Silver.Models.EditModel.BusinessEntity.Filter>((object)this, new global::System.Func<global::Silver.Models.EditModel.BusinessEntity.Filter, global::System.Threading.Tasks.Task>(this.UpdateFilters))));
+            __builder.AddComponentParameter(15, "OnUpdateOrAdd", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<Silver.Models.EditModel.BusinessEntity.Filter>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Silver.Models.EditModel.BusinessEntity.Filter>(this, this.UpdateFilters)));
             __builder.CloseComponent();
             __builder.CloseElement();
             __builder.OpenElement(16, "div");
@@ -99,11 +99,11 @@ public class SecurityFiltersComponent : SilverSolutionComponentBase
                     __builder.AddMarkupContent(41, "\n                                ");
                     __builder.OpenElement(42, "td");
                     __builder.OpenComponent<FilterModalComponent>(43);
-                    __builder.AddComponentParameter(44, "Filter", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Silver.Models.EditModel.BusinessEntity.Filter>(filter));
+                    __builder.AddComponentParameter(44, "Filter", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Silver.Models.EditModel.BusinessEntity.Filter>(filter));
                     // Edits mutate the filter instance directly, so only a re-render is needed
                     // after saving.
-                    __builder.AddComponentParameter(45, "OnUpdateOrAdd", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<Silver.Models.EditModel.BusinessEntity.Filter>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Silver.Models.EditModel.BusinessEntity.Filter>((object)this, new global::System.Action(this.StateHasChanged))));
-                    __builder.AddComponentParameter(46, "OnDelete", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<Silver.Models.EditModel.BusinessEntity.Filter>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Silver.Models.EditModel.BusinessEntity.Filter>((object)this, new global::System.Func<global::Silver.Models.EditModel.BusinessEntity.Filter, global::System.Threading.Tasks.Task>(this.Delete))));
+                    __builder.AddComponentParameter(45, "OnUpdateOrAdd", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<Silver.Models.EditModel.BusinessEntity.Filter>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Silver.Models.EditModel.BusinessEntity.Filter>(this, this.StateHasChanged)));
+                    __builder.AddComponentParameter(46, "OnDelete", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<Silver.Models.EditModel.BusinessEntity.Filter>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Silver.Models.EditModel.BusinessEntity.Filter>(this, this.Delete)));
                     // Each row's modal is added to the list once, when it is created; modals of
                     // deleted rows stay and the first match wins in EditFilter.
                     __builder.AddComponentReferenceCapture(47, (__value) =>

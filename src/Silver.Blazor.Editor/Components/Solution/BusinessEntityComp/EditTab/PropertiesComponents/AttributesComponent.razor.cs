@@ -30,9 +30,9 @@ namespace Silver.Blazor.Editor.Components.Solution.BusinessEntityComp.EditTab.Pr
             // Two-way binding: Value feeds the current name in, ValueChanged assigns the edited
             // text back to Property.BusinessEntityPropertyName, and ValueExpression identifies the
             // bound field for form validation.
-            __builder.AddComponentParameter(11, "Value", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(this.Property.BusinessEntityPropertyName));
-            __builder.AddComponentParameter(12, "ValueChanged", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<EventCallback<string>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>((object)this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<string>((object)this, (Action<string>)(__value => this.Property.BusinessEntityPropertyName = __value), this.Property.BusinessEntityPropertyName))));
-            __builder.AddComponentParameter(13, "ValueExpression", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Linq.Expressions.Expression<System.Func<string>>>((System.Linq.Expressions.Expression<System.Func<string>>)(() => this.Property.BusinessEntityPropertyName)));
+            __builder.AddComponentParameter(11, "Value", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(this.Property.BusinessEntityPropertyName));
+            __builder.AddComponentParameter(12, "ValueChanged", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<EventCallback<string>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<string>(this, (Action<string>)(__value => this.Property.BusinessEntityPropertyName = __value), this.Property.BusinessEntityPropertyName))));
+            __builder.AddComponentParameter(13, "ValueExpression", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Linq.Expressions.Expression<System.Func<string>>>((System.Linq.Expressions.Expression<System.Func<string>>)(() => this.Property.BusinessEntityPropertyName)));
             __builder.CloseComponent();
             __builder.CloseElement();
             __builder.CloseElement();
@@ -51,11 +51,11 @@ namespace Silver.Blazor.Editor.Components.Solution.BusinessEntityComp.EditTab.Pr
             __builder.OpenComponent<Silver.Blazor.Editor.Components.General.StateMethodButtons.TriStateMethodActionButtons>(21);
             // SourceAction is passed as a fixed label; it is the only parameter here not read from
             // Property.
-            __builder.AddComponentParameter(22, "SourceAction", (object)"HideFromUi");
-            __builder.AddComponentParameter(23, "Value", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(this.Property.HideFromUI));
-            __builder.AddComponentParameter(24, "ValueChanged", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<EventCallback<string>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>((object)this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<string>((object)this, (Action<string>)(__value => this.Property.HideFromUI = __value), this.Property.HideFromUI))));
-            __builder.AddComponentParameter(25, "MethodCallerAction", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Silver.Models.Actions.MethodCallerAction>(this.Property.HideFromUiMethod));
-            __builder.AddComponentParameter(26, "MethodCallerActionChanged", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<EventCallback<Silver.Models.Actions.MethodCallerAction>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Silver.Models.Actions.MethodCallerAction>((object)this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<Silver.Models.Actions.MethodCallerAction>((object)this, (Action<Silver.Models.Actions.MethodCallerAction>)(__value => this.Property.HideFromUiMethod = __value), this.Property.HideFromUiMethod))));
+            __builder.AddComponentParameter(22, "SourceAction", "HideFromUi");
+            __builder.AddComponentParameter(23, "Value", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(this.Property.HideFromUI));
+            __builder.AddComponentParameter(24, "ValueChanged", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<EventCallback<string>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<string>(this, (Action<string>)(__value => this.Property.HideFromUI = __value), this.Property.HideFromUI))));
+            __builder.AddComponentParameter(25, "MethodCallerAction", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Silver.Models.Actions.MethodCallerAction>(this.Property.HideFromUiMethod));
+            __builder.AddComponentParameter(26, "MethodCallerActionChanged", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<EventCallback<Silver.Models.Actions.MethodCallerAction>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Silver.Models.Actions.MethodCallerAction>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<Silver.Models.Actions.MethodCallerAction>(this, (Action<Silver.Models.Actions.MethodCallerAction>)(__value => this.Property.HideFromUiMethod = __value), this.Property.HideFromUiMethod))));
             __builder.CloseComponent();
             __builder.CloseElement();
             // Sequence numbers inside the conditional block stay distinct from those outside it,
@@ -71,10 +71,10 @@ namespace Silver.Blazor.Editor.Components.Solution.BusinessEntityComp.EditTab.Pr
             __builder.OpenComponent<Syncfusion.Blazor.Inputs.SfNumericTextBox<int>>(33);
             // Min of 0 keeps the input from accepting negative ordinal positions; the same lower
             // bound is applied to IdentifierPart and UiPriority.
-            __builder.AddComponentParameter(34, "Min", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(0));
-            __builder.AddComponentParameter(35, "Value", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(this.Property.OrdinalPosition));
-            __builder.AddComponentParameter(36, "ValueChanged", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<EventCallback<int>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<int>((object)this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<int>((object)this, (Action<int>)(__value => this.Property.OrdinalPosition = __value), this.Property.OrdinalPosition))));
-            __builder.AddComponentParameter(37, "ValueExpression", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Linq.Expressions.Expression<System.Func<int>>>((System.Linq.Expressions.Expression<System.Func<int>>)(() => this.Property.OrdinalPosition)));
+            __builder.AddComponentParameter(34, "Min", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(0));
+            __builder.AddComponentParameter(35, "Value", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(this.Property.OrdinalPosition));
+            __builder.AddComponentParameter(36, "ValueChanged", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<EventCallback<int>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<int>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<int>(this, (Action<int>)(__value => this.Property.OrdinalPosition = __value), this.Property.OrdinalPosition))));
+            __builder.AddComponentParameter(37, "ValueExpression", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Linq.Expressions.Expression<System.Func<int>>>((System.Linq.Expressions.Expression<System.Func<int>>)(() => this.Property.OrdinalPosition)));
             __builder.CloseComponent();
             __builder.CloseElement();
             __builder.CloseElement();
@@ -84,10 +84,10 @@ namespace Silver.Blazor.Editor.Components.Solution.BusinessEntityComp.EditTab.Pr
             __builder.AddAttribute(41, "width", "40%");
             __builder.OpenElement(42, "div");
             __builder.OpenComponent<Syncfusion.Blazor.Inputs.SfNumericTextBox<int>>(43);
-            __builder.AddComponentParameter(44, "Min", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(0));
-            __builder.AddComponentParameter(45, "Value", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(this.Property.IdentifierPart));
-            __builder.AddComponentParameter(46, "ValueChanged", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<EventCallback<int>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<int>((object)this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<int>((object)this, (Action<int>)(__value => this.Property.IdentifierPart = __value), this.Property.IdentifierPart))));
-            __builder.AddComponentParameter(47, "ValueExpression", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Linq.Expressions.Expression<System.Func<int>>>((System.Linq.Expressions.Expression<System.Func<int>>)(() => this.Property.IdentifierPart)));
+            __builder.AddComponentParameter(44, "Min", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(0));
+            __builder.AddComponentParameter(45, "Value", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(this.Property.IdentifierPart));
+            __builder.AddComponentParameter(46, "ValueChanged", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<EventCallback<int>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<int>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<int>(this, (Action<int>)(__value => this.Property.IdentifierPart = __value), this.Property.IdentifierPart))));
+            __builder.AddComponentParameter(47, "ValueExpression", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Linq.Expressions.Expression<System.Func<int>>>((System.Linq.Expressions.Expression<System.Func<int>>)(() => this.Property.IdentifierPart)));
             __builder.CloseComponent();
             __builder.CloseElement();
             __builder.CloseElement();
@@ -102,8 +102,8 @@ namespace Silver.Blazor.Editor.Components.Solution.BusinessEntityComp.EditTab.Pr
                 __builder.OpenElement(50, "td");
                 __builder.AddAttribute(51, "width", "40%");
                 __builder.OpenComponent<Silver.Blazor.Editor.Components.General.Dropdowns.DomainDropDownComponent>(52);
-                __builder.AddComponentParameter(53, "Value", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(this.Property.BasementDomain));
-                __builder.AddComponentParameter(54, "ValueChanged", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<EventCallback<string>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>((object)this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<string>((object)this, (Action<string>)(__value => this.Property.BasementDomain = __value), this.Property.BasementDomain))));
+                __builder.AddComponentParameter(53, "Value", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(this.Property.BasementDomain));
+                __builder.AddComponentParameter(54, "ValueChanged", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<EventCallback<string>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<string>(this, (Action<string>)(__value => this.Property.BasementDomain = __value), this.Property.BasementDomain))));
                 __builder.CloseComponent();
                 __builder.CloseElement();
                 __builder.AddMarkupContent(55, "\n                <td width=\"1%\"></td>\n                ");
@@ -114,9 +114,9 @@ namespace Silver.Blazor.Editor.Components.Solution.BusinessEntityComp.EditTab.Pr
                 // The identifier dropdown receives the currently selected domain, so changing the
                 // domain in the dropdown above re-renders this one with the new domain on the next
                 // render.
-                __builder.AddComponentParameter(60, "Domain", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(this.Property.BasementDomain));
-                __builder.AddComponentParameter(61, "Value", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(this.Property.BasementDomainIdentifier));
-                __builder.AddComponentParameter(62, "ValueChanged", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<EventCallback<string>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>((object)this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<string>((object)this, (Action<string>)(__value => this.Property.BasementDomainIdentifier = __value), this.Property.BasementDomainIdentifier))));
+                __builder.AddComponentParameter(60, "Domain", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(this.Property.BasementDomain));
+                __builder.AddComponentParameter(61, "Value", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(this.Property.BasementDomainIdentifier));
+                __builder.AddComponentParameter(62, "ValueChanged", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<EventCallback<string>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<string>(this, (Action<string>)(__value => this.Property.BasementDomainIdentifier = __value), this.Property.BasementDomainIdentifier))));
                 __builder.CloseComponent();
                 __builder.CloseElement();
                 __builder.CloseElement();
@@ -127,10 +127,10 @@ namespace Silver.Blazor.Editor.Components.Solution.BusinessEntityComp.EditTab.Pr
             __builder.AddAttribute(66, "width", "40%");
             __builder.OpenElement(67, "div");
             __builder.OpenComponent<Syncfusion.Blazor.Inputs.SfNumericTextBox<int>>(68);
-            __builder.AddComponentParameter(69, "Min", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(0));
-            __builder.AddComponentParameter(70, "Value", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(this.Property.UiPriority));
-            __builder.AddComponentParameter(71, "ValueChanged", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<EventCallback<int>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<int>((object)this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<int>((object)this, (Action<int>)(__value => this.Property.UiPriority = __value), this.Property.UiPriority))));
-            __builder.AddComponentParameter(72, "ValueExpression", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Linq.Expressions.Expression<System.Func<int>>>((System.Linq.Expressions.Expression<System.Func<int>>)(() => this.Property.UiPriority)));
+            __builder.AddComponentParameter(69, "Min", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(0));
+            __builder.AddComponentParameter(70, "Value", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(this.Property.UiPriority));
+            __builder.AddComponentParameter(71, "ValueChanged", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<EventCallback<int>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<int>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<int>(this, (Action<int>)(__value => this.Property.UiPriority = __value), this.Property.UiPriority))));
+            __builder.AddComponentParameter(72, "ValueExpression", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Linq.Expressions.Expression<System.Func<int>>>((System.Linq.Expressions.Expression<System.Func<int>>)(() => this.Property.UiPriority)));
             __builder.CloseComponent();
             __builder.CloseElement();
             __builder.CloseElement();
@@ -143,7 +143,7 @@ namespace Silver.Blazor.Editor.Components.Solution.BusinessEntityComp.EditTab.Pr
             // The click calls ToggleOrderMode on the model directly; the event callback created
             // against this component triggers a re-render afterwards, which is what refreshes the
             // button label and icon below.
-            __builder.AddAttribute<Microsoft.AspNetCore.Components.Web.MouseEventArgs>(79, "onclick", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.MouseEventArgs>((object)this, new Action(this.Property.ToggleOrderMode)));
+            __builder.AddAttribute<Microsoft.AspNetCore.Components.Web.MouseEventArgs>(79, "onclick", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.MouseEventArgs>(this, this.Property.ToggleOrderMode));
             // A null Order means no sort is set and shows "None"; only a non-null Order reaches
             // the OrderMode checks below.
             if (this.Property.Order == null)

@@ -103,7 +103,7 @@ namespace Silver.Blazor.Editor.Components.Solution.BusinessEntityComp.EditTab.Pr
                 builder.AddAttribute(3, "width", "40%");
 
                 builder.OpenComponent<SfDropDownList<string, SilverComboBoxModel>>(4);
-                builder.AddComponentParameter(5, "DataSource", (IEnumerable<SilverComboBoxModel>)BarcodeTypes);
+                builder.AddComponentParameter(5, "DataSource", BarcodeTypes);
                 builder.AddComponentParameter(6, "Placeholder", "Select Barcode type");
                 builder.AddComponentParameter(7, "Value", BarcodeSettings.Type);
                 builder.AddComponentParameter(8, "ValueChanged", EventCallback.Factory.Create<string>(this, value => BarcodeSettings.Type = value));

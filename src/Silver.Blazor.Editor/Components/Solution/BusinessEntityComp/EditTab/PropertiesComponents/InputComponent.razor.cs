@@ -353,7 +353,7 @@ namespace Silver.Blazor.Editor.Components.Solution.BusinessEntityComp.EditTab.Pr
                 child.AddComponentParameter(175, "CssClass", "p-0");
                 // Each entry's key is stored in TypeInput and its value is shown as the label.
                 // This is set by the field settings below.
-                child.AddComponentParameter(176, "DataSource", (IEnumerable<KeyValuePair<string, string>>)AlternateLookupOptions);
+                child.AddComponentParameter(176, "DataSource", AlternateLookupOptions);
                 child.AddComponentParameter(177, "ShowClearButton", true);
                 child.AddComponentParameter(178, "Value", Property.Input.TypeInput);
                 child.AddComponentParameter(179, "ValueChanged", EventCallback.Factory.Create<string>(this, value => Property.Input.TypeInput = value));

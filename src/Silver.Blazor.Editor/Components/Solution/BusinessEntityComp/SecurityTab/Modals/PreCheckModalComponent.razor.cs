@@ -167,7 +167,7 @@ public class PreCheckModalComponent : SilverSolutionComponentBase
             builder.OpenComponent<SfDropDownList<string, string>>(69);
             // These four strings are the only values the dropdown offers, so CrudMethod is stored
             // as one of them verbatim.
-            builder.AddComponentParameter(70, "DataSource", (IEnumerable<string>)new List<string> { "Create", "Retrieve", "Update", "Delete" });
+            builder.AddComponentParameter(70, "DataSource", new List<string> { "Create", "Retrieve", "Update", "Delete" });
             builder.AddComponentParameter(71, "Value", PreCheck.CrudMethod);
             builder.AddComponentParameter(72, "ValueChanged", EventCallback.Factory.Create<string>(this, value => PreCheck.CrudMethod = value));
             builder.AddComponentParameter(73, "ValueExpression", (System.Linq.Expressions.Expression<Func<string>>)(() => PreCheck.CrudMethod));
@@ -250,7 +250,7 @@ public class PreCheckModalComponent : SilverSolutionComponentBase
                     builder.OpenComponent<SfDropDownList<string, string>>(117);
                     // The dropdown offers exception names only. ExceptionGroups stores a single
                     // selected name.
-                    builder.AddComponentParameter(118, "DataSource", (IEnumerable<string>)BusinessEntity.Security.Exceptions.Exception.Select(x => x.Name).ToList());
+                    builder.AddComponentParameter(118, "DataSource", BusinessEntity.Security.Exceptions.Exception.Select(x => x.Name).ToList());
                     builder.AddComponentParameter(119, "Value", PreCheck.ExceptionGroups);
                     builder.AddComponentParameter(120, "ValueChanged", EventCallback.Factory.Create<string>(this, value => PreCheck.ExceptionGroups = value));
                     builder.AddComponentParameter(121, "ValueExpression", (System.Linq.Expressions.Expression<Func<string>>)(() => PreCheck.ExceptionGroups));
@@ -296,7 +296,7 @@ public class PreCheckModalComponent : SilverSolutionComponentBase
                 else
                 {
                     builder.OpenComponent<SfDropDownList<string, string>>(135);
-                    builder.AddComponentParameter(136, "DataSource", (IEnumerable<string>)BusinessEntity.Security.Filters.Filter?.Select(x => x.Name).ToList());
+                    builder.AddComponentParameter(136, "DataSource", BusinessEntity.Security.Filters.Filter?.Select(x => x.Name).ToList());
                     builder.AddComponentParameter(137, "Value", PreCheck.FilterGroups);
                     builder.AddComponentParameter(138, "ValueChanged", EventCallback.Factory.Create<string>(this, value => PreCheck.FilterGroups = value));
                     builder.AddComponentParameter(139, "ValueExpression", (System.Linq.Expressions.Expression<Func<string>>)(() => PreCheck.FilterGroups));
