@@ -297,7 +297,6 @@ public partial class BaseEntityPropertyListRowComponent : SilverSolutionComponen
     /// </summary>
     private bool IsDataStorage(Property property)
     {
-        bool result;
         if (property.DataType.ToLower() == "string" || property.DataType.ToLower() == "guid")
         {
             var fileUploaders = BaseEntityModel.Properties.Property.Where(p => p.Input?.ControlType == "SilverFileUploader");
@@ -305,17 +304,14 @@ public partial class BaseEntityPropertyListRowComponent : SilverSolutionComponen
             {
                 if (item.DataStorage == property.BaseEntityPropertyName)
                 {
-                    result = true;
-                    return result;
+                    return true;
                 }
             }
 
-            result = false;
-            return result;
+            return false;
         }
 
-        result = false;
-        return result;
+        return false;
     }
 
     private string FindTargetedFileUploader()

@@ -73,7 +73,6 @@ public partial class BSESecurityIndicator : IDisposable
 
     private string GetSecurityStatusColor()
     {
-        string color = "";
         if (BSE != null && BSE.Security != null)
         {
             // A default rule set shows a dimmed icon before any colour check.
@@ -99,6 +98,6 @@ public partial class BSESecurityIndicator : IDisposable
             }
         }
         // Empty string when there is no entity or security, so no colour class is added.
-        return color;
+        return "";
     }
 }

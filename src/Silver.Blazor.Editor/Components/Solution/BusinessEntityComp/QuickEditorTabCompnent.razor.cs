@@ -755,8 +755,7 @@ namespace Silver.Blazor.Editor.Components.Solution.BusinessEntityComp
             var baseBusiness = BSE.BaseEntity.FirstOrDefault(be => be.Property.Any(p => p == prop));
             if (baseBusiness != null)
             {
-                var baseEntity = BSE.BaseEntities.FirstOrDefault(x => x.Name == baseBusiness.Name);
-                return baseEntity;
+                return BSE.BaseEntities.FirstOrDefault(x => x.Name == baseBusiness.Name);
             }
             return null;
         }

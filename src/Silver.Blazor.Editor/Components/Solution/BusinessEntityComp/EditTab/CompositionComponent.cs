@@ -599,8 +599,7 @@ namespace Silver.Blazor.Editor.Components.Solution.BusinessEntityComp.EditTab
 
         private List<Property> GetDataSource()
         {
-            var res = businessEntityEditService.GetBaseEntity(BSE);
-            return res; 
+            return businessEntityEditService.GetBaseEntity(BSE);
         }
 
     }
