@@ -16,7 +16,7 @@ using BusinessProperty = Silver.Models.EditModel.BusinessEntity.Property;
 namespace Silver.Blazor.Editor.Tests
 {
     /// <summary>
-    /// The base-entity jobs (J40-J47) through the program's router: the base entity page and "/".
+    /// The base-entity screens through the program's router: the base entity page and "/".
     /// The database ones read the demo database (silver_demo) that .ci/run loads.
     /// </summary>
     public class BaseEntityTests : EditorTestContext
@@ -74,7 +74,7 @@ namespace Silver.Blazor.Editor.Tests
         }
 
         [Fact]
-        public void J40_AddsAPropertyFromTheHeader_AndRefusesADuplicateName()
+        public void AddsAPropertyFromTheHeader_AndRefusesADuplicateName()
         {
             var app = OpenPage(CustomerPage);
             On(app, () => app.Find("button.e-split-btn").Click());
@@ -91,7 +91,7 @@ namespace Silver.Blazor.Editor.Tests
         }
 
         [Fact]
-        public void J40_AddsAPropertyAfterTheRowFromItsMenu()
+        public void AddsAPropertyAfterTheRowFromItsMenu()
         {
             var app = OpenPage(CustomerPage);
             RowMenu(app, "Name", "Add");
@@ -102,7 +102,7 @@ namespace Silver.Blazor.Editor.Tests
         }
 
         [Fact]
-        public void J41_AddsADatabaseColumnToTheBaseEntityAndTheCheckedBusinessEntities()
+        public void AddsADatabaseColumnToTheBaseEntityAndTheCheckedBusinessEntities()
         {
             var app = OpenPage(CustomerPage);
             Click(app, "li.e-item", "From Database");
@@ -120,7 +120,7 @@ namespace Silver.Blazor.Editor.Tests
         }
 
         [Fact]
-        public void J41_RowMenuAddFromDatabaseOpensTheSameListForThatBaseEntity()
+        public void RowMenuAddFromDatabaseOpensTheSameListForThatBaseEntity()
         {
             var app = OpenPage(CustomerPage);
             RowMenu(app, "Email", "Add From Database");
@@ -136,7 +136,7 @@ namespace Silver.Blazor.Editor.Tests
             Assert.Empty(Row(app, "Email").FindComponents<AddPropertyDialog>());
         }
 
-        /// <summary>S10: a second business entity on Customer, listed last, with Name alone.</summary>
+        /// <summary>A second business entity on Customer, listed last, with Name alone.</summary>
         private void AddContacts()
         {
             var contacts = new BusinessEntityEditModel { Name = "Contacts" };
@@ -146,7 +146,7 @@ namespace Silver.Blazor.Editor.Tests
         }
 
         [Fact]
-        public void J42_DeletesFromTheRowButton_AndRemovesTheReferences_EvenWhenTheLastBusinessEntityLacksIt()
+        public void DeletesFromTheRowButton_AndRemovesTheReferences_EvenWhenTheLastBusinessEntityLacksIt()
         {
             AddContacts();
             var app = OpenPage(CustomerPage);
@@ -162,7 +162,7 @@ namespace Silver.Blazor.Editor.Tests
         }
 
         [Fact]
-        public void J42_DeletesFromTheRowMenu_AndTheRowLeavesTheList_ButASystemPropertyHasNoDelete()
+        public void DeletesFromTheRowMenu_AndTheRowLeavesTheList_ButASystemPropertyHasNoDelete()
         {
             AddContacts();
             var app = OpenPage(CustomerPage);
@@ -178,7 +178,7 @@ namespace Silver.Blazor.Editor.Tests
         }
 
         [Fact]
-        public void J43_SelectingARowShowsItsEditorAndAddress_AndTheMenuMovesIt()
+        public void SelectingARowShowsItsEditorAndAddress_AndTheMenuMovesIt()
         {
             var app = OpenPage(CustomerPage);
             On(app, () => Row(app, "Email").Find("tr").Click());
@@ -194,13 +194,13 @@ namespace Silver.Blazor.Editor.Tests
         }
 
         [Fact]
-        public void J44_KeepsIdentityIncrementAndSeed_AndRefusesADatabaseColumnName()
+        public void KeepsIdentityIncrementAndSeed_AndRefusesADatabaseColumnName()
         {
             var app = OpenPage(CustomerPage + "/Properties/Id/Attributes");
             var editor = app.FindComponent<BaseEntityPropertyComponent>();
             var id = editor.Instance.Property;
 
-            // S13: identity increment and seed are kept.
+            // Identity increment and seed are kept.
             Assert.True(id.IsIdentity);
             On(app, () => editor.FindAll("input.e-numerictextbox")[0].Change("2"));
             On(app, () => editor.FindAll("input.e-numerictextbox")[1].Change("100"));
@@ -214,7 +214,7 @@ namespace Silver.Blazor.Editor.Tests
         }
 
         [Fact]
-        public void J44_ANewColumnNameClashIsShown_AndMaxLengthIsBound()
+        public void ANewColumnNameClashIsShown_AndMaxLengthIsBound()
         {
             var app = OpenPage(CustomerPage);
             RowMenu(app, "Name", "Add");
@@ -226,7 +226,7 @@ namespace Silver.Blazor.Editor.Tests
             On(app, () => Navigation.NavigateTo(CustomerPage + "/Properties/Code/Input"));
             var editor = app.FindComponent<BaseEntityPropertyComponent>();
 
-            // S12: "Max Length" edits MaxLength, not the file size.
+            // "Max Length" edits MaxLength, not the file size.
             On(app, () => editor.FindAll("label").First(l => l.TextContent == "Max Length").ParentElement.QuerySelector("input").Change("40"));
             Assert.Equal((40, 0), (code.Input.MaxLength, code.Input.MaxFileSize));
 
@@ -245,7 +245,7 @@ namespace Silver.Blazor.Editor.Tests
         }
 
         [Fact]
-        public void J44_AClearedControlTypeCountsAsNone_AndTheEditorKeepsOneDataTypeHandler()
+        public void AClearedControlTypeCountsAsNone_AndTheEditorKeepsOneDataTypeHandler()
         {
             Solution.BaseEntities[0].Properties.Property.Single(p => p.BaseEntityPropertyName == "Name").Input.ControlType = null;
             Solution.BaseEntities[0].Properties.Property.Single(p => p.BaseEntityPropertyName == "Email").DataStorageType = "FileServer";
@@ -264,7 +264,7 @@ namespace Silver.Blazor.Editor.Tests
         }
 
         [Fact]
-        public void J43_RowsOfAPropertyWithoutInputAreDrawn()
+        public void RowsOfAPropertyWithoutInputAreDrawn()
         {
             Solution.BaseEntities[0].Properties.Property.Single(p => p.BaseEntityPropertyName == "Name").Input = null;
             var app = OpenPage(CustomerPage);
@@ -272,7 +272,7 @@ namespace Silver.Blazor.Editor.Tests
         }
 
         [Fact]
-        public void J43_TheNavigatorLinkShowsOnceItsPairIsComplete()
+        public void TheNavigatorLinkShowsOnceItsPairIsComplete()
         {
             var customer = Solution.BaseEntities[0];
             var button = Render<BaseEntityNavigatorButton>(p => p.Add(c => c.BaseEntityEditModel, customer));
@@ -282,7 +282,7 @@ namespace Silver.Blazor.Editor.Tests
         }
 
         [Fact]
-        public void J45_CreatesABaseEntityFromAnUnmappedTable_WithItsNameChecks()
+        public void CreatesABaseEntityFromAnUnmappedTable_WithItsNameChecks()
         {
             var app = Open("/");
             var single = app.FindComponent<AddSingleBaseEntityComponent>();
@@ -317,7 +317,7 @@ namespace Silver.Blazor.Editor.Tests
         [InlineData("Order", " ", "Name field is empty")]
         [InlineData("Order", "product", "Name exist in Database")]
         [InlineData("Order", "Order", "Database table name must be plural")]
-        public void J46_NewBaseEntityRefuses(string name, string table, string message)
+        public void NewBaseEntityRefuses(string name, string table, string message)
         {
             var app = Open("/");
             Click(app, "button", "New Base Entity");
@@ -328,7 +328,7 @@ namespace Silver.Blazor.Editor.Tests
         }
 
         [Fact]
-        public void J46_CreatesANewBaseEntityAndOpensItsPage()
+        public void CreatesANewBaseEntityAndOpensItsPage()
         {
             var app = Open("/");
             Click(app, "button", "New Base Entity");
@@ -342,7 +342,7 @@ namespace Silver.Blazor.Editor.Tests
         }
 
         [Fact]
-        public void J46_AnEntityOfAnotherDomainIsAddedWithAnEmptyDomain_AndItsScriptNamesNoDatabase()
+        public void AnEntityOfAnotherDomainIsAddedWithAnEmptyDomain_AndItsScriptNamesNoDatabase()
         {
             var dialog = Render<Components.Solution.BaseEntityComp.NewBaseEntity.NewBaseEntityComponent>(p => p
                 .Add(c => c.BaseEntityEditModelList, Solution.BaseEntities).Add(c => c.SelectedDomain, "Other").Add(c => c.SelectedDomainIdentifier, "Other"));
@@ -357,7 +357,7 @@ namespace Silver.Blazor.Editor.Tests
         }
 
         [Fact]
-        public void J47_ShowsTheTableScriptOfTheBaseEntity()
+        public void ShowsTheTableScriptOfTheBaseEntity()
         {
             var app = OpenPage(CustomerPage);
             var source = app.FindComponent<Components.Solution.BaseEntityComp.SourceComponents.BaseEntitySourceComponent>().Markup;

@@ -15,7 +15,7 @@ using Xunit;
 namespace Silver.Blazor.Editor.Tests
 {
     /// <summary>
-    /// The business entity page and its Edit tab (J1-J21), through the program's router on the demo
+    /// The business entity page and its Edit tab, through the program's router on the demo
     /// solution: Customers (Main Customer + synched CustomerAddress, with Security) and Products
     /// (Main Product only, no Security).
     /// </summary>
@@ -81,7 +81,7 @@ namespace Silver.Blazor.Editor.Tests
         private void ConfirmWith(bool answer) => JSInterop.Setup<bool>("confirm", _ => true).SetResult(answer);
 
         [Fact]
-        public void J1_TheAddressOpensASection_AndExpandingOrCollapsingRewritesIt()
+        public void TheAddressOpensASection_AndExpandingOrCollapsingRewritesIt()
         {
             var app = Open(Customers + "/Properties/Name/Label");
             Assert.Equal("Name", app.Find("tr.active div[title]").GetAttribute("title"));
@@ -102,7 +102,7 @@ namespace Silver.Blazor.Editor.Tests
         }
 
         [Fact]
-        public void J2_J3_MainAttributesAndCardTemplateWriteTheEntity()
+        public void MainAttributesAndCardTemplateWriteTheEntity()
         {
             var app = Open(Customers + "/Attributes&Composition");
             app.Find("input[placeholder='Ui Name']").Change("Clients");
@@ -117,7 +117,7 @@ namespace Silver.Blazor.Editor.Tests
         }
 
         [Fact]
-        public void J4_ReplyModeIsSetUpStepByStep()
+        public void ReplyModeIsSetUpStepByStep()
         {
             var app = Open(Customers + "/Attributes&Composition");
             Click(app, "button", "Setup Reply Mode");
@@ -132,7 +132,7 @@ namespace Silver.Blazor.Editor.Tests
         }
 
         [Fact]
-        public void J5_AddsASynchedBaseEntityAndItsProperties_ToAnEntityWithoutSecurity()
+        public void AddsASynchedBaseEntityAndItsProperties_ToAnEntityWithoutSecurity()
         {
             var app = Open(Products + "/Attributes&Composition");
             NewEntry(app, "Customer", "Id");
@@ -151,7 +151,7 @@ namespace Silver.Blazor.Editor.Tests
         }
 
         [Fact]
-        public void J5_SavingANewEntryBeforeItsChoicesAddsNothing()
+        public void SavingANewEntryBeforeItsChoicesAddsNothing()
         {
             var app = Open(Products + "/Attributes&Composition");
             Click(app, "button", "Add BaseEntity");
@@ -164,7 +164,7 @@ namespace Silver.Blazor.Editor.Tests
         }
 
         [Fact]
-        public void J5_ANewEntryForABaseEntityAlreadyThereUpdatesIt()
+        public void ANewEntryForABaseEntityAlreadyThereUpdatesIt()
         {
             var app = Open(Customers + "/Attributes&Composition");
             NewEntry(app, "CustomerAddress", "Street");
@@ -175,7 +175,7 @@ namespace Silver.Blazor.Editor.Tests
         }
 
         [Fact]
-        public void J6_J8_EditsModesAndCrudPosition_AndShowsTheWayToABlockingSecurity()
+        public void EditsModesAndCrudPosition_AndShowsTheWayToABlockingSecurity()
         {
             var app = Open(Customers + "/Attributes&Composition");
             app.FindAll("tbody tr").First(r => r.TextContent.StartsWith("CustomerAddress")).QuerySelector("button").Click();
@@ -196,7 +196,7 @@ namespace Silver.Blazor.Editor.Tests
         }
 
         [Fact]
-        public void J6_AnUnmappedBaseEntityTakesTheChosenBaseEntityOnSave()
+        public void AnUnmappedBaseEntityTakesTheChosenBaseEntityOnSave()
         {
             foreach (var p in Entity("Customers").BaseEntity[1].Property)
                 p.SynchMasterPropertyName = null;
@@ -209,7 +209,7 @@ namespace Silver.Blazor.Editor.Tests
         }
 
         [Fact]
-        public void J7_RemovesANonMainBaseEntityAfterTheConfirm_TheMainOneIsLocked()
+        public void RemovesANonMainBaseEntityAfterTheConfirm_TheMainOneIsLocked()
         {
             var app = Open(Customers + "/Attributes&Composition");
             var main = app.FindAll("tbody tr").First(r => r.TextContent.StartsWith("CustomerBoth"));
@@ -227,7 +227,7 @@ namespace Silver.Blazor.Editor.Tests
         }
 
         [Fact]
-        public void J9_SelectingARowShowsItsEditorAndRewritesTheAddress()
+        public void SelectingARowShowsItsEditorAndRewritesTheAddress()
         {
             var app = Open(Customers + "/Properties");
             Row(app, "Email").Find("tr").Click();
@@ -245,7 +245,7 @@ namespace Silver.Blazor.Editor.Tests
         }
 
         [Fact]
-        public void J1_ACollapsedSectionOpensAgainFromTheAddress()
+        public void ACollapsedSectionOpensAgainFromTheAddress()
         {
             var app = Open(Customers + "/Properties");
             Header(app, "Properties");
@@ -256,7 +256,7 @@ namespace Silver.Blazor.Editor.Tests
         }
 
         [Fact]
-        public void J11_AnEntityShownAfterASystemOneMayRemoveProperties()
+        public void AnEntityShownAfterASystemOneMayRemoveProperties()
         {
             Entity("Customers").Level = "System";
             Action<ComponentParameterCollectionBuilder<CascadingValue<BusinessEntityEditModel>>> Show(string entity) => p => p
@@ -270,7 +270,7 @@ namespace Silver.Blazor.Editor.Tests
         }
 
         [Fact]
-        public void J10_AddsAvailablePropertiesFromTheHeaderAndFromARowMenu()
+        public void AddsAvailablePropertiesFromTheHeaderAndFromARowMenu()
         {
             var app = Open(Customers + "/Properties");
             app.Find("button[title='Add more properties of Customer']").Click();
@@ -290,7 +290,7 @@ namespace Silver.Blazor.Editor.Tests
         }
 
         [Fact]
-        public void J11_RemovesAReferenceOnlyAfterTheConfirm()
+        public void RemovesAReferenceOnlyAfterTheConfirm()
         {
             var app = Open(Customers + "/Properties");
             ConfirmWith(false);
@@ -306,7 +306,7 @@ namespace Silver.Blazor.Editor.Tests
         }
 
         [Fact]
-        public void J12_J13_MovesPropertiesAndLinksToTheBaseProperty()
+        public void MovesPropertiesAndLinksToTheBaseProperty()
         {
             var app = Open(Customers + "/Properties");
             RowMenu(app, "City", "Move Up");
@@ -321,7 +321,7 @@ namespace Silver.Blazor.Editor.Tests
             Open(Customers + "/Properties/" + property + "/" + section);
 
         [Fact]
-        public void J14_AttributesWriteTheProperty()
+        public void AttributesWriteTheProperty()
         {
             var app = OpenSection("Email", "Attribute");
             var email = Entity("Customers").BaseEntity[0].Property.First(p => p.BaseEntityPropertyName == "Email");
@@ -336,7 +336,7 @@ namespace Silver.Blazor.Editor.Tests
         }
 
         [Fact]
-        public void J15_J16_J17_LabelEditsAndBarcodeOrQrCodeSettings()
+        public void LabelEditsAndBarcodeOrQrCodeSettings()
         {
             var app = OpenSection("Name", "Label");
             var label = Entity("Customers").BaseEntity[0].Property.First(p => p.BaseEntityPropertyName == "Name").Label;
@@ -359,7 +359,7 @@ namespace Silver.Blazor.Editor.Tests
         }
 
         [Fact]
-        public void J18_J19_J20_J21_InputValidatorsSourceAndDomainSections()
+        public void InputValidatorsSourceAndDomainSections()
         {
             var app = Open(Products + "/Properties/Price/Input");
             var price = Entity("Products").BaseEntity[0].Property.First(p => p.BaseEntityPropertyName == "Price");

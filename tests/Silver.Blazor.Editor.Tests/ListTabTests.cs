@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Silver.Blazor.Editor.Tests
 {
-    /// <summary>The List section of a business entity (J22-J26), on the demo entity Customers.</summary>
+    /// <summary>The List section of a business entity, on the demo entity Customers.</summary>
     public class ListTabTests : EditorTestContext
     {
         private readonly SilverSolution solution;

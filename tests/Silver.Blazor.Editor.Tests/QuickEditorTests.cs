@@ -13,8 +13,8 @@ using Xunit;
 namespace Silver.Blazor.Editor.Tests
 {
     /// <summary>
-    /// The business entity page's Quick editor, Actions and Info tabs (J33, J36, J37), and the list
-    /// picker, property multi-select and ListColumnField warning (J35, J38, J39), on the demo entity Customers.
+    /// The business entity page's Quick editor, Actions and Info tabs, and the list
+    /// picker, property multi-select and ListColumnField warning, on the demo entity Customers.
     /// </summary>
     public class QuickEditorTests : EditorTestContext
     {

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Silver.Blazor.Editor.Tests
 {
-    /// <summary>The Security section of a business entity (J27-J32) and its shield indicator (J34).</summary>
+    /// <summary>The Security section of a business entity and its shield indicator.</summary>
     public class SecurityTests : EditorTestContext
     {
         private readonly SilverSolution solution;
