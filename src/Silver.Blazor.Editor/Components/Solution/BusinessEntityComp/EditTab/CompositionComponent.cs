@@ -369,7 +369,7 @@ namespace Silver.Blazor.Editor.Components.Solution.BusinessEntityComp.EditTab
                 builder.AddAttribute(212, "data-ripple", "true");
                 // The label follows the same name match that Save uses to decide between add and
                 // update.
-                builder.AddContent(213, BSE.BaseEntity.Any(x => x.Name == (SBBE.Name ?? selectedBaseEntityEditModel?.Name)) ? "Apply Change" : "Add BaseEntity");
+                builder.AddContent(213, MatchingBaseEntity() != null ? "Apply Change" : "Add BaseEntity");
                 builder.CloseElement();
 
                 builder.CloseElement();
@@ -450,13 +450,19 @@ namespace Silver.Blazor.Editor.Components.Solution.BusinessEntityComp.EditTab
         }
 
         /// <summary>
-        /// Matches on Name, for a new entry the name of the chosen base entity. If no base entity in
-        /// BSE has that name, this is an add. Otherwise the edited copy's fields are written back
-        /// onto the existing instance.
+        /// The entity's base entity named like the edited entry, for a new entry like the chosen
+        /// base entity; null when there is none.
+        /// </summary>
+        private BaseEntity MatchingBaseEntity() =>
+            BSE.BaseEntity.FirstOrDefault(x => x.Name == (SBBE.Name ?? selectedBaseEntityEditModel?.Name));
+
+        /// <summary>
+        /// If MatchingBaseEntity finds none, this is an add. Otherwise the edited copy's fields are
+        /// written back onto the existing instance.
         /// </summary>
         private void Save()
         {
-            var be = BSE.BaseEntity.FirstOrDefault(x => x.Name == (SBBE.Name ?? selectedBaseEntityEditModel?.Name));
+            var be = MatchingBaseEntity();
             if (be == null)
             {
                 // For a new synched entity, the name and domain come from the dropdown choice, and
