@@ -10,6 +10,16 @@ namespace Silver.Blazor.Editor.Tests
     /// </summary>
     public abstract class EditorTestContext : BunitContext
     {
+        static EditorTestContext()
+        {
+            // The test classes run in parallel and block threads in WaitFor* and InvokeAsync: on a
+            // machine with few cores the renderer's dispatcher can get no thread within bunit's
+            // one-second default, so waits get longer and the thread pool starts with enough threads.
+            DefaultWaitTimeout = TimeSpan.FromSeconds(10);
+            ThreadPool.GetMinThreads(out int workers, out int io);
+            ThreadPool.SetMinThreads(Math.Max(workers, Environment.ProcessorCount * 4), io);
+        }
+
         protected EditorTestContext()
         {
             JSInterop.Mode = JSRuntimeMode.Loose;
